@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class ChangeName : MonoBehaviour {
+	public TextMesh text;
+
+	void UpdateName () {
+		if (PlayerPrefs.GetInt("IAP_1", 0) == 1) {
+			
+			text.text = ".: WINTER PLAY";
+			
+		}
+		
+		else{
+			
+			text.text = ".: BUY EXTRA STUFF";
+			
+		}
+	}
+}
