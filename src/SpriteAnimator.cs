@@ -126,7 +126,7 @@ public class ZALNORIA_SpriteAnimations : MonoBehaviour
 	private void MoveTexture()
 	{
 		float offsetX = (((int)_CurrentFrame % _FramesX)) * _ScaleX;
-		float offsetY = (((int)_CurrentFrame / (_FramesY * _FramesX))) * _ScaleY;
+		float offsetY = (((int)_CurrentFrame / _FramesX)) * _ScaleY;
 		GetComponent<Renderer>().material.mainTextureOffset = new Vector2(offsetX, offsetY);
 	}
 

@@ -74,7 +74,7 @@ public class ZALNORIA_UniversalShifter : MonoBehaviour
 			}
 			else
 			{
-				if(shift._UVChannel == ZALNORIA_Enums.EUVChannel.CHANNEL_0)
+				if(shift._UVChannel == ZALNORIA_Enums.EUVChannel.UV)
 				{
 					Vector2[] uv = m_Mesh.uv;
 					for(int i = 0; i < uv.Length; ++i)
@@ -110,7 +110,7 @@ public class ZALNORIA_UniversalShifter : MonoBehaviour
 			{
 				if(shift._Shift == ZALNORIA_Enums.EShiftChannels.TEXTURE)
 				{
-					if(shift._MaterialType == ZALNORIA_Enums.EMaterialInstance.INSTANCIATED)
+					if(shift._MaterialType == ZALNORIA_Enums.EMaterialInstance.INSTANCE)
 					{
 						DestroyImmediate(shift.m_Material);
 					}

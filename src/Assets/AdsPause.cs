@@ -5,7 +5,7 @@ public class AdsEnabler : MonoBehaviour {
 	public GameObject Ads;
 	void Start() {
 
-		if (PlayerPrefs.GetInt("IAP_1", 0) == 1) {
+		if (PlayerPrefs.GetInt("IAP_ANDROID", 0) == 1) {
 
 			Destroy(Ads);
 

@@ -4,7 +4,7 @@ public class ChangeName : MonoBehaviour {
 	public TextMesh text;
 
 	void UpdateName () {
-		if (PlayerPrefs.GetInt("IAP_1", 0) == 1) {
+		if (PlayerPrefs.GetInt("IAP_ANDROID", 0) == 1) {
 			
 			text.text = ".: WINTER PLAY";
 			

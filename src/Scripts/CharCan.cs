@@ -264,7 +264,7 @@ public class CharCan : MonoBehaviour
 
 	private void OnCollisionExit( Collision collision )
 	{
-		if ( tag == "shelf" )
+		if ( collision.collider.tag == "shelf" )
 		{
 			m_bOnTheShelf = false;
 			m_COShelfCollider = null;

@@ -420,7 +420,7 @@ public class Container : MonoBehaviour
 				FlurryWrapper.logEvent("Button pressed: BuyExtraStuff_Android");
 				Sounds.instance.click_in.Play();
 				button=BuyExtraStuff_Android.gameObject;
-				if (PlayerPrefs.GetInt("IAP_1", 0)==0)
+				if (PlayerPrefs.GetInt("IAP_ANDROID", 0)==0)
 					Screen2.SetActiveRecursively(true);
 				else
 					Screen2.SetActiveRecursively(false);

@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections;
+using Prime31;
+using SecurePrefs = PlayerPrefsWrapper.SecurePrefs;
 
 
 public class Loader : MonoBehaviour

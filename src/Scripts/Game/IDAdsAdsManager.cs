@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Prime31;
+using SecurePrefs = PlayerPrefsWrapper.SecurePrefs;
 
 public class IDAdsManager : TSingleton<IDAdsManager>
 {

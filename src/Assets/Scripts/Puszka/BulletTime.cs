@@ -45,7 +45,7 @@ public class BulletTime : MonoBehaviour {
 		if(other.gameObject.tag == "ball"){
 			if(GameStatus.instance.BallsNo_Local == 0 && !on_run){
 
-				if( other.gameObject.transform.position.z < transform.position.y){
+				if( other.gameObject.transform.position.z < transform.position.z){
 					on_run = true;
 					timer = 0;
 				}

@@ -262,7 +262,7 @@ public class GameStatus : MonoBehaviour
 	{
 		SelectedBoardName = PlayerPrefs.GetString("SelectedBoard",string.Empty);
 
-		if(LevelID == eLevelID.Standard)
+		if(LevelID == eLevelID.Bar)
 			PlayerPrefs.SetInt("Skin", 1);
 
 		if(LevelID == eLevelID.Winter) {
@@ -295,7 +295,7 @@ public class GameStatus : MonoBehaviour
 		fade = 3;
 		fade_dir = -0.15f;
 		
-		if(LevelID == eLevelID.Standard)
+		if(LevelID == eLevelID.Bar)
 			reload_target = "Level 1";
 		if(LevelID == eLevelID.Winter)
 			reload_target = "Level 2";
@@ -345,7 +345,7 @@ public class GameStatus : MonoBehaviour
 	}
 	
 	void setAndroidPositions() {
-		if(LevelID == eLevelID.Standard)
+		if(LevelID == eLevelID.Bar)
 		{
 			KreskiLeveli[0].transform.localPosition = new Vector3(-3.359668f, -0.2743426f, -1.615823f);
 			KreskiLeveli[1].transform.localPosition = new Vector3(-3.739348f, -0.2839811f, -1.837485f);
@@ -671,7 +671,7 @@ public class GameStatus : MonoBehaviour
 		}
 		
 		bool spawn1 = false;
-		if(LevelID == eLevelID.Standard)
+		if(LevelID == eLevelID.Bar)
 		if(PlayerPrefs.GetInt("ChallengeBar", 0) < HighScore_Local)
 			spawn1 = true;
 		if(LevelID == eLevelID.Winter)
@@ -679,7 +679,7 @@ public class GameStatus : MonoBehaviour
 				spawn1 = true;
 		
 		bool spawn2 = false;
-		if(LevelID == eLevelID.Standard)
+		if(LevelID == eLevelID.Bar)
 		if(PlayerPrefs.GetInt("ShareBar", 0) < HighScore_Local)
 			spawn2 = true;
 		if(LevelID == eLevelID.Winter)

@@ -32,7 +32,7 @@ public class AlignToScreen : MonoBehaviour
         }
 	}
 
-    void OnEnabled()
+    void OnEnable()
     {
         if (_WhenToAlign == EMonoMessages.ON_ENABLED)
         {

@@ -1,0 +1,20 @@
+// The program as the tests start it: a fresh engine, the example's scenes, saved data in a new folder.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+    public static string Start(bool boot = true)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "ck-tests", Guid.NewGuid().ToString("N"));
+        Host.Quiet = true;
+        Host.Reset(dir);
+        Scenes.RegisterAll();
+        if (boot) { Host.Boot(); Host.Run(2f); }
+        return dir;
+    }
+}
