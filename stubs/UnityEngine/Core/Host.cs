@@ -77,6 +77,9 @@ namespace UnityEngine
             s_InputFrames.Enqueue(() => Input.FeedKey(key, false));
         }
 
+        // The app goes to the background (true) or comes back (false): OnApplicationPause to every active script.
+        public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
+
         // Starts the program: scene 0, then its first frame.
         public static void Boot() { Application.LoadLevel(0); Frame(); }
         public static string LoadedScene { get { return Application.loadedLevelName; } }

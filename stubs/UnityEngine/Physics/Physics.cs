@@ -15,7 +15,7 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = s_DefaultGravity;
 
         const float kMargin = 0.01f;        // contacts are found this far apart (Unity's default contact offset)
-        const float kTouch = 0.005f;        // closer than this the pair counts as touching for the messages
+        const float kTouch = 0.002f;        // closer than this the pair counts as touching for the messages
         const float kSlop = 0.001f;         // penetration left alone
         const float kPosFactor = 0.3f;      // share of the remaining penetration removed per sub-step
         const float kMaxDepenetration = 10f;
@@ -155,6 +155,10 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             if (dt <= 0f) return;
+            try { Simulate(dt); } catch (Exception e) { Debug.LogException(e); }
+        }
+        static void Simulate(float dt)
+        {
             var world = new Body { rot = Quaternion.identity };
             var bodies = new List<Body>();
             var byRb = new Dictionary<Rigidbody, Body>();
@@ -257,10 +261,15 @@ namespace UnityEngine
                         if (geo.Count == 0) continue;
                         if (ba.awake || bb.awake)
                             foreach (var g in geo) contacts.Add(MakeContact(ba, bb, g, h, Key(A.c, B.c)));
-                        float minSep = float.MaxValue;
-                        foreach (var g in geo) minSep = Math.Min(minSep, g.sep);
+                        // Touching: in contact, or closing the gap within this sub-step (what the solver then stops).
+                        float closest = float.MaxValue;
+                        foreach (var g in geo)
+                        {
+                            float vn = Vector3.Dot(bb.VelAt(g.point - bb.WorldCom) - ba.VelAt(g.point - ba.WorldCom), g.normal);
+                            closest = Math.Min(closest, g.sep + Math.Min(vn, 0f) * h);
+                        }
                         long key = Key(A.c, B.c);
-                        if (minSep <= kTouch && !found.ContainsKey(key))
+                        if (closest <= kTouch && !found.ContainsKey(key))
                         {
                             Vector3 p0 = geo[0].point;
                             found[key] = new Pair { a = A.c, b = B.c, ra = ba.rb, rb = bb.rb, points = geo.ToArray(), relVel = bb.VelAt(p0 - bb.WorldCom) - ba.VelAt(p0 - ba.WorldCom) };
@@ -361,11 +370,12 @@ namespace UnityEngine
                 b.UpdateInertia();
                 bool awake = b.awake; b.awake = true;
                 b.v += rb.m_LinDeltaV + rb.m_LinAccel * dt;
-                b.w += b.InvIWorld(rb.m_AngImpulse + rb.m_Torque * dt);
+                b.w += b.InvIWorld(rb.m_AngImpulse + rb.m_Torque * dt) + rb.m_AngDeltaW + rb.m_AngAccel * dt;
                 b.awake = awake;
-                if (!b.awake) b.v = b.w = Vector3.zero;
+                if (!b.awake || rb.freezeRotation) b.w = Vector3.zero;
+                if (!b.awake) b.v = Vector3.zero;
             }
-            rb.m_LinDeltaV = rb.m_LinAccel = rb.m_Torque = rb.m_AngImpulse = Vector3.zero;
+            rb.m_LinDeltaV = rb.m_LinAccel = rb.m_Torque = rb.m_AngImpulse = rb.m_AngAccel = rb.m_AngDeltaW = Vector3.zero;
         }
 
         // Sleeping bodies wake when something moving comes near them, and with them what they touch (the whole pile, as an island).

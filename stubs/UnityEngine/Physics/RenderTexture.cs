@@ -17,6 +17,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width; this.height = height; this.depth = depth; this.format = format;
+            pixels = new Color[System.Math.Max(width, 0) * System.Math.Max(height, 0)];
         }
 
         public static RenderTexture active { get; set; }

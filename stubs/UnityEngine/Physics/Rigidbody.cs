@@ -14,7 +14,8 @@ namespace UnityEngine
         [NonSerialized] internal Vector3 m_Velocity, m_AngularVelocity;
 
         // Step-to-step state, not copied by Instantiate.
-        [NonSerialized] internal Vector3 m_LinAccel, m_LinDeltaV, m_Torque, m_AngImpulse; // world: accel (m/s²), delta-v, torque (N·m), angular impulse
+        // World-space: linear acceleration and velocity change; torque, angular impulse, angular acceleration and velocity change.
+        [NonSerialized] internal Vector3 m_LinAccel, m_LinDeltaV, m_Torque, m_AngImpulse, m_AngAccel, m_AngDeltaW;
         [NonSerialized] internal bool m_HasMovePos, m_HasMoveRot;
         [NonSerialized] internal Vector3 m_MovePos;
         [NonSerialized] internal Quaternion m_MoveRot;
@@ -53,15 +54,15 @@ namespace UnityEngine
             WakeUp();
         }
         public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-        // Torque modes are kept as torque (Force) or angular impulse (Impulse); the mass-free modes are scaled back by the inertia at the step.
+        // Force and Impulse go through the inertia at the step; Acceleration and VelocityChange act on the angular velocity directly.
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             switch (mode)
             {
                 case ForceMode.Force: m_Torque += torque; break;
-                case ForceMode.Acceleration: m_Torque += torque * m_Mass; break;
+                case ForceMode.Acceleration: m_AngAccel += torque; break;
                 case ForceMode.Impulse: m_AngImpulse += torque; break;
-                default: m_AngImpulse += torque * m_Mass; break;
+                default: m_AngDeltaW += torque; break;
             }
             WakeUp();
         }
