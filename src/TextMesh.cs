@@ -83,6 +83,7 @@ public class LocalizationTextMesh : MonoBehaviour
 		{
 			m_eCurrLanguage = eLanguageID;
 
+			UpdateFontAndMaterial(eLanguageID);
 			UpdateText();
 		}
 	}

@@ -67,7 +67,7 @@ public class IDAdsManager : TSingleton<IDAdsManager>
     /* Chartboost Default location */
     private string chartboostDefaultLocation = "default";
 
-    private string adsProvidersURL = "http://ads-config.example/news/ads_ck_android.json";
+    public string adsProvidersURL = "http://ads-config.example/news/ads_ck_android.json";
 
     /* Chartboost AppId identity */
     private string chartboostAppId = "YOUR_CHARTBOOST_APP_ID";

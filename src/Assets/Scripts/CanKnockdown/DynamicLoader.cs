@@ -7,6 +7,7 @@ using System.Collections;
 
 public class DynamicLoader : MonoBehaviour {
 
+	public string BundleURL = "https://www.game-downloads.example/DLC/CanKnockdown/DLC.unity3d";
 	bool internet;
 	bool bundle_loaded;
 
@@ -26,7 +27,7 @@ public class DynamicLoader : MonoBehaviour {
 		if (!bundle_loaded)
 		{ 
 			bundle_loaded = true;
-			WWW download = new WWW("https://www.game-downloads.example/DLC/CanKnockdown/DLC.unity3d");
+			WWW download = new WWW(BundleURL);
 		
 			yield return download;
 		 

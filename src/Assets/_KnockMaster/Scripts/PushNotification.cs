@@ -6,7 +6,7 @@ public class PushNotifications : MonoBehaviour
 {
 	public static PushNotifications singleton;
 	
-	string URL = "http://push.example";
+	public string URL = "http://push.example";
 	
 	void Awake()
 	{
@@ -21,10 +21,21 @@ public class PushNotifications : MonoBehaviour
 	
 	public void Register()
 	{
+		PushService.register("YOUR_PUSH_SENDER_ID");
+		InvokeRepeating("GetToken", 0.1f, 0.5f);
 	}
 	
 	void GetToken()
 	{
+		if (PushService.deviceToken != null)
+		{
+			CancelInvoke("GetToken");
+			RegisterToken(PushService.deviceToken);
+		}
+		else if (PushService.registrationError != null)
+		{
+			CancelInvoke("GetToken");
+		}
 	}
 	
 	void RegisterToken(byte[] token)
@@ -32,6 +43,10 @@ public class PushNotifications : MonoBehaviour
 		
 		if(Application.internetReachability == NetworkReachability.NotReachable)
 			return;
+
+		WWWForm form = new WWWForm();
+		form.AddField("token", System.BitConverter.ToString(token).Replace("-", string.Empty));
+		StartCoroutine(_RegisterToken(form));
 	}
 	
 	IEnumerator _RegisterToken(WWWForm form)

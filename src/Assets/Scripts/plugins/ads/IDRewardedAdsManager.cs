@@ -117,6 +117,8 @@ public class IDRewardedAdsManager : TSingleton<IDRewardedAdsManager>
 			return;
 		}
 		
+		AdsLocation[] savedLocations = LoadLocations();
+		if (savedLocations != null) _AdsLocations = savedLocations;
 		CreateAdapter<IDAdsAdapter_UnityAds>();
 		
 		if (_AdsLocations != null)
