@@ -46,7 +46,7 @@ public static class Program
             case "alert": return Prime31.EtceteraAndroid.pressAlertButton(rest) ? Step("") : "no open alert has the button '" + rest + "'\n";
             case "scene": Application.LoadLevel(rest); Host.Frames(2); return "scene " + Host.LoadedScene + "\n";
             case "show": return Screen();
-            case "prefs": return string.Concat(PlayerPrefs.All.Select(p => p.Key + " = " + p.Value + "\n"));
+            case "prefs": return string.Concat(PlayerPrefs.All.Select(p => Secure(p.Key) ? "secure " + PlayerPrefsWrapper.Decrypt(p.Key) + " = " + PlayerPrefsWrapper.Decrypt(p.Value) + "\n" : p.Key + " = " + p.Value + "\n"));
             case "net": Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
             case "lang": Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), a[1], true); break;
             case "ad": UnityEngine.Advertisements.Advertisement.hostResult = (UnityEngine.Advertisements.ShowResult)Enum.Parse(typeof(UnityEngine.Advertisements.ShowResult), a[1], true); break;
@@ -55,6 +55,8 @@ public static class Program
         }
         return "";
     }
+    // A key PlayerPrefsWrapper saved obfuscated: hex bytes joined by '-'.
+    static bool Secure(string key) { return System.Text.RegularExpressions.Regex.IsMatch(key, "^([0-9A-F]{2}-)+[0-9A-F]{2}$"); }
     static string Step(string s) { Host.Frames(2); return s; }
 
     // What the screen shows: every active object that shows a text, a texture or a GUI control, open alerts, URLs opened.
@@ -66,7 +68,8 @@ public static class Program
         {
             var tm = go.GetComponent<TextMesh>();
             var r = go.GetComponent<Renderer>();
-            if (tm != null && (r == null || r.enabled)) sb.Append("  text  " + go.name + ": \"" + tm.text + "\"\n");
+            if (r != null && (!r.isVisible || r.bounds.size == Vector3.zero)) r = null;
+            if (tm != null && r != null && r.enabled) sb.Append("  text  " + go.name + ": \"" + tm.text + "\"\n");
             var gt = go.GetComponent<GUITexture>();
             if (gt != null && gt.enabled && gt.texture != null) sb.Append("  image " + go.name + ": " + gt.texture.name + " alpha " + gt.color.a.ToString("0.00", CultureInfo.InvariantCulture) + "\n");
             else if (tm == null && r != null && r.enabled && r.sharedMaterial != null && r.sharedMaterial.mainTexture != null)

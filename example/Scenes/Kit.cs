@@ -17,6 +17,8 @@ public static class Kit
         if (set != null) set(c);
         return c;
     }
+    // A file in the data folder, as a URL: where runs and tests point the code's download URLs.
+    public static string DataUrl(string file) { return "file://" + System.IO.Path.Combine(Application.persistentDataPath, file); }
     // Missing art: a blank texture with the asset's name.
     public static Texture2D Tex(string name, int w = 4, int h = 4) { return new Texture2D(w, h) { name = name }; }
     public static AnimationCurve Ramp(float from, float to) { return AnimationCurve.Linear(0f, from, 1f, to); }

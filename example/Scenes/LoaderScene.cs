@@ -1,22 +1,19 @@
 // Scene 0 "Loader": the objects the Loader scene file holds. The ads configs are files in the data folder
 // (ads_ck_android.json, rewarded_ads_android.json); the push server is $CK_PUSH_URL (a local server) or none.
-using System.IO;
 using UnityEngine;
 
 public static class LoaderScene
 {
     public static string PushUrl = System.Environment.GetEnvironmentVariable("CK_PUSH_URL") ?? "";
 
-    public static string DataUrl(string file) { return "file://" + Path.Combine(Application.persistentDataPath, file); }
-
     public static void Build()
     {
         Kit.Obj("Loader").Add<Loader>();
         Kit.Obj("PushNotifications").Add<PushNotifications>(p => p.URL = PushUrl);
-        Kit.Obj("IDAdsManager").Add<IDAdsManager>(a => a.adsProvidersURL = DataUrl("ads_ck_android.json"));
+        Kit.Obj("IDAdsManager").Add<IDAdsManager>(a => a.adsProvidersURL = Kit.DataUrl("ads_ck_android.json"));
         Kit.Obj("IDRewardedAdsManager").Add<IDRewardedAdsManager>(r =>
         {
-            r._AdsConfigURL_Android = DataUrl("rewarded_ads_android.json");
+            r._AdsConfigURL_Android = Kit.DataUrl("rewarded_ads_android.json");
             r._AdsLocations = new[]
             {
                 new IDRewardedAdsManager.AdsLocation

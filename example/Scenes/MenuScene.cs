@@ -67,7 +67,7 @@ public static class MenuScene
     public static void Build()
     {
         s_Font = new Font("menu_font") { material = Mat("menu_font") };
-        string news = Environment.GetEnvironmentVariable("CK_NEWS_URL") ?? "file://" + Application.persistentDataPath + "/news/";
+        string news = Environment.GetEnvironmentVariable("CK_NEWS_URL") ?? Kit.DataUrl("news/");
 
         var cam = Kit.Obj("Menu Camera", null, 0f, 0f, -10f).Add<Camera>(c => { c.orthographic = true; c.orthographicSize = 10f; });
         cam.tag = "MainCamera";

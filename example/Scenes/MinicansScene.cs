@@ -276,7 +276,7 @@ public static class MinicansScene
         promo.Add<DialogGamePromoCK3>(d =>
         {
             d._Buttons = new Collider[] { Button("PromoCK3", pt, -3f, -2.2f, 2.5f, 1f), Button("LearnMore", pt, 0f, -2.2f, 2.5f, 1f), Box(sliderArea, 8f, 4f, 0.1f), Button("Back", pt, 3f, -2.2f, 2.5f, 1f) };
-            string url = "file://" + Application.persistentDataPath + "/ck3.html";
+            string url = Kit.DataUrl("ck3.html");
             d._URLGameIsOut = d._URLGameIsOutAndroid = d._URLMoreInfoAboutGame = url;
             d._ImageSlider = slider;
         });

@@ -174,6 +174,7 @@ namespace UnityEngine
                         vis = (cams[i].cullingMask & (1 << go.layer)) != 0 && Inside(planes[i], b);
                     bool had = s_Visible.TryGetValue(r, out bool was);
                     s_Visible[r] = vis;
+                    r.isVisible = vis;
                     if (vis && !(had && was)) sends.Add(new KeyValuePair<GameObject, string>(go, "OnBecameVisible"));
                     else if (!vis && had && was) sends.Add(new KeyValuePair<GameObject, string>(go, "OnBecameInvisible"));
                 }
