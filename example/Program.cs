@@ -55,6 +55,8 @@ public static class Program
         }
         return "";
     }
+    // A downloaded texture has no name: its size tells it.
+    static string Name(Texture t) { return t.name != "" ? t.name : "downloaded " + t.width + "x" + t.height; }
     // A key PlayerPrefsWrapper saved obfuscated: hex bytes joined by '-'.
     static bool Secure(string key) { return System.Text.RegularExpressions.Regex.IsMatch(key, "^([0-9A-F]{2}-)+[0-9A-F]{2}$"); }
     static string Step(string s) { Host.Frames(2); return s; }
@@ -73,7 +75,7 @@ public static class Program
             var gt = go.GetComponent<GUITexture>();
             if (gt != null && gt.enabled && gt.texture != null) sb.Append("  image " + go.name + ": " + gt.texture.name + " alpha " + gt.color.a.ToString("0.00", CultureInfo.InvariantCulture) + "\n");
             else if (tm == null && r != null && r.enabled && r.sharedMaterial != null && r.sharedMaterial.mainTexture != null)
-                sb.Append("  image " + go.name + ": " + r.sharedMaterial.mainTexture.name + "\n");
+                sb.Append("  image " + go.name + ": " + Name(r.sharedMaterial.mainTexture) + "\n");
         }
         foreach (var d in GUI.Drawn) sb.Append("  gui   " + d + "\n");
         foreach (var al in Prime31.EtceteraAndroid.openAlerts) sb.Append("  alert \"" + al.Title + "\" \"" + al.Message + "\" [" + string.Join("] [", al.Buttons) + "]\n");
