@@ -13,6 +13,7 @@ public static class Game
         string dir = Path.Combine(Path.GetTempPath(), "ck-tests", Guid.NewGuid().ToString("N"));
         Host.Quiet = true;
         Host.Reset(dir);
+        UnityEngine.Random.seed = 1;
         Scenes.RegisterAll();
         if (boot) { Host.Boot(); Host.Run(2f); }
         return dir;
