@@ -13,8 +13,7 @@ public class JPGEncoder
 	readonly Color[] pixels; // Unity order: rows bottom-up
 	readonly int quality;
 	byte[] bytes;
-
-	public bool isDone { get; private set; }
+	bool isDone;
 
 	// The pixels are taken now, as the original did; quality 1..100.
 	public JPGEncoder(Texture2D texture, float quality)

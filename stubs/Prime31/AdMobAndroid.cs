@@ -9,9 +9,9 @@ namespace Prime31
 	{
 		// Host-facing state (cleared when the host resets the engine).
 		public static int interstitialsShown;
-		public static bool interstitialLoaded;
-		public static bool bannerVisible;
-		public static string[] testDevices;
+
+		static bool interstitialLoaded;
+		static bool bannerVisible;
 
 		static AdMobAndroid()
 		{
@@ -24,12 +24,10 @@ namespace Prime31
 			interstitialsShown = 0;
 			interstitialLoaded = false;
 			bannerVisible = false;
-			testDevices = null;
 		}
 
 		public static void setTestDevices(string[] testDevices)
 		{
-			AdMobAndroid.testDevices = testDevices;
 		}
 
 		public static void destroyBanner()

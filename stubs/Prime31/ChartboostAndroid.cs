@@ -10,8 +10,8 @@ namespace Prime31
 	{
 		// Host-facing state (cleared when the host resets the engine).
 		public static int interstitialsShown;
-		public static HashSet<string> cachedLocations;
 
+		static HashSet<string> cachedLocations;
 		static bool initialized;
 
 		static ChartboostAndroid()

@@ -1,6 +1,6 @@
 // Stand-in for the Prime31 Etcetera plug-in (Android): alerts, toasts, progress dialog, review prompt, share intent,
 // runtime permissions. Not Prime31's code. What would be on the device's screen is kept in public static state that the
-// host reads; the host answers alerts (pressAlertButton / cancelAlert) and permission requests (grantPermissions).
+// host reads; the host answers alerts (pressAlertButton) and permission requests (grantPermissions).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,17 +26,15 @@ namespace Prime31
 			public bool IsReviewPrompt; // the review prompt: its buttons are handled by the plug-in, not the game
 		}
 
-		public const string ReviewRateButton = "Rate it now", ReviewLaterButton = "Remind me later", ReviewNeverButton = "No, thanks";
+		const string ReviewRateButton = "Rate it now", ReviewLaterButton = "Remind me later", ReviewNeverButton = "No, thanks";
 
 		// Host-facing state (cleared when the host resets the engine).
 		public static List<Alert> openAlerts;               // open alerts, oldest first
 		public static Alert currentProgress;                // progress dialog shown, or null
-		public static string lastToast;
-		public static string lastSharedText, lastSharedSubject, lastSharedChooserText, lastSharedPath;
-		public static AlertDialogStyle alertDialogStyle;
+		public static string lastSharedText, lastSharedPath;
 		public static bool grantPermissions;                // the user's answer to permission requests
-		public static bool reviewDone;                      // the user rated or declined: no more prompts
 
+		static bool reviewDone;                             // the user rated or declined: no more prompts
 		static HashSet<string> granted, denied;
 		static int reviewCalls;
 		static DateTime firstReviewCall, lastReviewPrompt;
@@ -51,8 +49,7 @@ namespace Prime31
 		{
 			openAlerts = new List<Alert>();
 			currentProgress = null;
-			lastToast = lastSharedText = lastSharedSubject = lastSharedChooserText = lastSharedPath = null;
-			alertDialogStyle = AlertDialogStyle.TRADITIONAL;
+			lastSharedText = lastSharedPath = null;
 			grantPermissions = false;
 			reviewDone = false;
 			granted = new HashSet<string>();
@@ -63,7 +60,6 @@ namespace Prime31
 
 		public static void setAlertDialogTheme(AlertDialogStyle style)
 		{
-			alertDialogStyle = style;
 		}
 
 		public static void showAlert(string title, string message, string positiveButton)
@@ -108,22 +104,8 @@ namespace Prime31
 			return false;
 		}
 
-		// Host: the back key on the newest open alert. False when none is open.
-		public static bool cancelAlert()
-		{
-			if (openAlerts.Count == 0)
-				return false;
-			Alert alert = openAlerts[openAlerts.Count - 1];
-			openAlerts.RemoveAt(openAlerts.Count - 1);
-			Debug.Log("[alert] cancelled");
-			if (!alert.IsReviewPrompt)
-				EtceteraAndroidManager.raiseAlertCancelled();
-			return true;
-		}
-
 		public static void showToast(string text, bool useShortDuration)
 		{
-			lastToast = text;
 			Debug.Log("[toast] " + text);
 		}
 
@@ -159,8 +141,6 @@ namespace Prime31
 		public static void shareWithNativeShareIntent(string text, string subject, string chooserText, string fullPathToImage)
 		{
 			lastSharedText = text;
-			lastSharedSubject = subject;
-			lastSharedChooserText = chooserText;
 			lastSharedPath = fullPathToImage;
 			Debug.Log("[share] " + chooserText + " | " + subject + " | " + text + " | " + fullPathToImage);
 		}
@@ -214,7 +194,6 @@ namespace Prime31
 		}
 
 		public static event Action<string> alertButtonClickedEvent;
-		public static event Action alertCancelledEvent;
 		public static event Action<PermissionsResult> onRequestPermissionsResultEvent;
 
 		static EtceteraAndroidManager()
@@ -222,13 +201,11 @@ namespace Prime31
 			Host.Resetting += () =>
 			{
 				alertButtonClickedEvent = null;
-				alertCancelledEvent = null;
 				onRequestPermissionsResultEvent = null;
 			};
 		}
 
 		internal static void raiseAlertButtonClicked(string text) { if (alertButtonClickedEvent != null) alertButtonClickedEvent(text); }
-		internal static void raiseAlertCancelled() { if (alertCancelledEvent != null) alertCancelledEvent(); }
 		internal static void raisePermissionsResult(PermissionsResult result) { if (onRequestPermissionsResultEvent != null) onRequestPermissionsResultEvent(result); }
 	}
 }

@@ -19,12 +19,11 @@ namespace Prime31
 
 	public static class GoogleIAB
 	{
-		// Host-facing: the store's products and their prices (an sku missing here is unknown to the store).
-		public static Dictionary<string, string> prices;
+		// The store's products and their prices (an sku missing here is unknown to the store).
+		static Dictionary<string, string> prices;
 
 		static HashSet<string> owned;
 		static bool initialized;
-		public static bool autoVerifySignatures { get; private set; }
 
 		static GoogleIAB()
 		{
@@ -37,14 +36,10 @@ namespace Prime31
 			prices = new Dictionary<string, string> { { "pl.lorlarix.canknockdownfull", "0.99 USD" } };
 			owned = new HashSet<string>();
 			initialized = false;
-			autoVerifySignatures = true;
 		}
 
 		// Test only: the user now owns this item (the only way a purchase appears).
 		public static void grantPurchaseForTest(string sku) { owned.Add(sku); }
-
-		// Test only: the purchase was refunded; the item is no longer owned.
-		public static void refundPurchaseForTest(string sku) { owned.Remove(sku); }
 
 		public static void init(string publicKey)
 		{
@@ -60,7 +55,7 @@ namespace Prime31
 			});
 		}
 
-		public static void setAutoVerifySignatures(bool shouldVerify) { autoVerifySignatures = shouldVerify; }
+		public static void setAutoVerifySignatures(bool shouldVerify) { }
 
 		// Answers with every purchase the user owns and the details of the asked skus the store knows.
 		public static void queryInventory(string[] skus)
@@ -89,21 +84,6 @@ namespace Prime31
 						infos.Add(new GoogleSkuInfo { productId = sku, price = price });
 				}
 				GoogleIABManager.raiseQueryInventorySucceeded(purchases, infos);
-			});
-		}
-
-		// The purchase flow is never paid: it ends in purchaseFailedEvent.
-		public static void purchaseProduct(string sku, string developerPayload = "")
-		{
-			Debug.Log("[iab] purchase " + sku);
-			Host.Post(() =>
-			{
-				if (!initialized)
-					GoogleIABManager.raisePurchaseFailed("billing is not initialized", -1008);
-				else if (owned.Contains(sku))
-					GoogleIABManager.raisePurchaseFailed("Unable to buy item (response: 7:Item Already Owned)", 7);
-				else
-					GoogleIABManager.raisePurchaseFailed("User cancelled (response: -1005:User cancelled): not paid", -1005);
 			});
 		}
 	}
@@ -141,7 +121,6 @@ namespace Prime31
 		internal static void raiseBillingNotSupported(string error) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }
 		internal static void raiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus); }
 		internal static void raiseQueryInventoryFailed(string error) { if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error); }
-		internal static void raisePurchaseFailed(string error, int response) { if (purchaseFailedEvent != null) purchaseFailedEvent(error, response); }
 	}
 #pragma warning restore 0067, 0414
 }

@@ -18,7 +18,6 @@ namespace Prime31
 
 	public class JsonArray : List<object>
 	{
-		public override string ToString() { return JsonConvert.SerializeObject(this); }
 	}
 
 	public static class Json
@@ -106,7 +105,5 @@ namespace Prime31
 	public static class JsonExtensions
 	{
 		public static string toJson(this IList obj) { return JsonConvert.SerializeObject(obj); }
-
-		public static string toJson(this IDictionary obj) { return JsonConvert.SerializeObject(obj); }
 	}
 }

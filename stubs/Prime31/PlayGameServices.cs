@@ -34,12 +34,12 @@ namespace Prime31
 		const int MaxResults = 25;
 
 		// Host-facing state (set back to these defaults when the host resets the engine).
-		public static GPGPlayerInfo localPlayer;                                   // the device's account
 		public static List<GPGPlayerInfo> otherPlayers;                            // other players, in the local player's circles
 		public static Dictionary<string, Dictionary<string, long>> leaderboardScores; // leaderboard id -> player id -> best score
 		public static HashSet<string> unlockedAchievements;
 		public static string lastShown;                                           // "leaderboards", "leaderboard:<id>" or "achievements"
 
+		static GPGPlayerInfo localPlayer;                                          // the device's account
 		static bool signedIn;
 
 		static PlayGameServices()

@@ -24,8 +24,8 @@ namespace UnityEngine.Advertisements
 		public static string lastPlacement;
 
 		public static bool isInitialized { get; private set; }
-		public static bool isShowing { get; private set; }
 
+		static bool isShowing;
 		static bool initializing;
 
 		static Advertisement()

@@ -5,7 +5,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
     public enum SystemLanguage
     {
         Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7, Danish = 8, Dutch = 9,
@@ -21,9 +20,7 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string persistentDataPath
         {
@@ -35,14 +32,11 @@ namespace UnityEngine
             }
             set { s_Persistent = value; }
         }
-        public static int loadedLevel { get { return Engine.s_LoadedLevel; } }
         public static string loadedLevelName { get { return Engine.s_LoadedLevelName; } }
         public static void LoadLevel(int index) { Engine.RequestLoad(index, null); }
         public static void LoadLevel(string name) { int i = Engine.SceneIndex(name); if (i >= 0) Engine.RequestLoad(i, null); }
         public static AsyncOperation LoadLevelAsync(int index) { var op = new AsyncOperation(); Engine.RequestLoad(index, op); return op; }
-        public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); int i = Engine.SceneIndex(name); if (i >= 0) Engine.RequestLoad(i, op); return op; }
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); Debug.Log("[OpenURL] " + url); }
-        public static void Quit() { Debug.Log("[Application.Quit]"); }
     }
 
     public static class Screen
@@ -50,8 +44,6 @@ namespace UnityEngine
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
         public static float dpi { get; set; } = 320f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo
@@ -72,24 +64,15 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         static void Write(string level, object message)
         {
-            string line = level + (message == null ? "Null" : message.ToString());
-            Host.LogLines.Add(line);
-            if (!Host.Quiet) Console.WriteLine(line);
+            if (!Host.Quiet) Console.WriteLine(level + (message == null ? "Null" : message.ToString()));
         }
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); Host.Errors.Add(message == null ? "Null" : message.ToString()); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); Host.Errors.Add(exception.ToString()); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void Break() { Write("", "[Debug.Break]"); }
         public static void DebugBreak() { Write("", "[Debug.DebugBreak]"); }
     }

@@ -37,13 +37,6 @@ namespace UnityEngine
                 foreach (var c in go.m_Components.ToList()) if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
             }
         }
-        internal static Type FindType(string name)
-        {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-                foreach (var t in SafeTypes(a)) if (t.Name == name && typeof(Component).IsAssignableFrom(t)) return t;
-            return null;
-        }
-        static Type[] SafeTypes(Assembly a) { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } }
 
         // ---- components and activation
         internal static Component AddComponent(GameObject go, Type type)
@@ -134,7 +127,7 @@ namespace UnityEngine
         {
             if (!(c is MonoBehaviour mb)) return false;
             var r = Call(mb, name, arg, out bool found);
-            if (r is IEnumerator e && !mb.m_Destroyed) StartCoroutine(mb, e, name);
+            if (r is IEnumerator e && !mb.m_Destroyed) StartCoroutine(mb, e);
             return found;
         }
         internal static bool Send(GameObject go, string name, object arg)
@@ -149,9 +142,9 @@ namespace UnityEngine
         }
 
         // ---- coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
-            var c = new Coroutine { m_Owner = mb, m_MethodName = methodName };
+            var c = new Coroutine { m_Owner = mb };
             c.m_Stack.Push(routine);
             mb.m_Coroutines.Add(c);
             Step(c);
@@ -181,8 +174,7 @@ namespace UnityEngine
         {
             object w = c.m_Waiting;
             if (kind == 1) return w is WaitForEndOfFrame;
-            if (kind == 2) return w is WaitForFixedUpdate;
-            if (w is WaitForEndOfFrame || w is WaitForFixedUpdate) return false;
+            if (w is WaitForEndOfFrame) return false;
             if (w is WaitForSeconds) return Time.time >= c.m_WakeTime;
             if (w is Coroutine other) return other.m_Done;
             if (w is AsyncOperation op) return op.isDone;
@@ -299,7 +291,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
-                    if (IsEngineType(t) ? !(f.Name == "m_Coroutines" || f.Name == "m_Invokes") : (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    if (IsEngineType(t) ? !(f.Name == "m_Coroutines" || f.Name == "m_Invokes") : f.IsPublic)
                         yield return f;
                 }
         }
@@ -384,7 +376,6 @@ namespace UnityEngine
                         foreach (var mb in LiveBehaviours()) if (mb.m_Started && Live(mb)) Message(mb, "FixedUpdate", null);
                         Physics.Step(Time.fixedDeltaTime);
                         Time.s_InFixed = false;
-                        ResumeCoroutines(2);
                         FlushDestroy();
                     }
                     if (steps >= 10) s_FixedAcc = 0f;

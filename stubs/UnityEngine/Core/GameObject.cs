@@ -16,13 +16,11 @@ namespace UnityEngine
         string m_Tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             m_Components.Add(new Transform { m_GameObject = this });
             Engine.Register(this);
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform { get { return (Transform)m_Components[0]; } }
@@ -51,13 +49,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
         public Component GetComponent(Type type) { return m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c)); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return m_Components.FirstOrDefault(c => !c.m_Destroyed && c.GetType().Name == type); }
-        public Component[] GetComponents(Type type) { return m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray(); }
-        public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed && c is T).Cast<T>().ToArray(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return (T[])(object)GetComponentsInChildren(typeof(T), includeInactive, typeof(T)); }
         internal Array GetComponentsInChildren(Type type, bool includeInactive, Type elem)
@@ -74,37 +68,19 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.m_Components).FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
         }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent) { var c = t.gameObject.GetComponent(typeof(T)); if (c != null) return (T)(object)c; }
-            return default(T);
-        }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
-            if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+            if (!Engine.Send(this, methodName, null) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             bool any = false;
             foreach (var t in transform.SelfAndDescendants().ToList())
-                if (t.gameObject.activeInHierarchy) any |= Engine.Send(t.gameObject, methodName, parameter);
+                if (t.gameObject.activeInHierarchy) any |= Engine.Send(t.gameObject, methodName, null);
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (var t = transform; t != null; t = t.parent) any |= Engine.Send(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -124,7 +100,6 @@ namespace UnityEngine
         }
         public static GameObject FindWithTag(string tag) { return Engine.SceneObjects().FirstOrDefault(g => g.m_Tag == tag && g.activeInHierarchy); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.SceneObjects().Where(g => g.m_Tag == tag && g.activeInHierarchy).ToArray(); }
 
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -132,10 +107,5 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Light light { get { return GetComponent<Light>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
     }
 }

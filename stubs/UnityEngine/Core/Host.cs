@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         public static float FrameTime = 1f / 60f;
         public static readonly List<string> OpenedUrls = new List<string>();
-        public static readonly List<string> LogLines = new List<string>();
         public static readonly List<string> Errors = new List<string>();
         public static bool Quiet;
         public static event Action Resetting;
@@ -45,7 +44,6 @@ namespace UnityEngine
         }
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
         public static void Run(float seconds) { Frames(Math.Max(1, (int)Math.Round(seconds / FrameTime))); }
-        public static bool InputPending { get { return s_InputFrames.Count > 0; } }
         // Runs frames until the queued input has been played out.
         public static void PlayInput() { while (s_InputFrames.Count > 0) Frame(); Frame(); }
 
@@ -92,7 +90,7 @@ namespace UnityEngine
             Engine.Reset();
             Resetting?.Invoke();
             s_InputFrames.Clear(); Input.Clear(); Resources.s_Assets.Clear();
-            OpenedUrls.Clear(); LogLines.Clear(); Errors.Clear();
+            OpenedUrls.Clear(); Errors.Clear();
             Time.Reset();
             Application.persistentDataPath = persistentDataPath;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;

@@ -9,8 +9,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
     public enum KeyCode
@@ -41,8 +39,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool anyKeyDown { get { return s_Down.Count > 0 || s_MouseDown; } }
-        public static bool anyKey { get { return s_Held.Count > 0 || s_MouseHeld; } }
 
         internal static void BeginFrame()
         {
@@ -52,7 +48,7 @@ namespace UnityEngine
         }
         internal static void Feed(TouchPhase phase, Vector2 pos, Vector2 prev)
         {
-            s_Touches = new[] { new Touch { fingerId = 0, position = pos, deltaPosition = pos - prev, deltaTime = Time.unscaledDeltaTime, tapCount = 1, phase = phase } };
+            s_Touches = new[] { new Touch { fingerId = 0, position = pos, deltaPosition = pos - prev, phase = phase } };
             s_Mouse = pos;
             s_MouseDown = phase == TouchPhase.Began;
             s_MouseUp = phase == TouchPhase.Ended;

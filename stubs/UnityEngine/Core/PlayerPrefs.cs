@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception { public PlayerPrefsException(string m) : base(m) { } }
-
     public static class PlayerPrefs
     {
         static Dictionary<string, KeyValuePair<char, string>> s_Keys;

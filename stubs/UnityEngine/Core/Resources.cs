@@ -14,9 +14,6 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
         public static Object Load(string path) { return s_Assets.TryGetValue(path, out var o) ? o : null; }
-        public static Object Load(string path, Type type) { var o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
     }
 
     // A bundle file here holds the resource path of its main asset, as text.
@@ -24,23 +21,20 @@ namespace UnityEngine
     {
         internal byte[] m_Bytes;
         public Object mainAsset { get { return m_Bytes == null ? null : Resources.Load(Encoding.UTF8.GetString(m_Bytes).Trim()); } }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public class WWWForm
     {
         internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", m_Fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); } }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task<byte[]> m_Task;
         string m_Error;
-        public string url { get; private set; }
+        readonly string url;
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
@@ -72,7 +66,6 @@ namespace UnityEngine
             catch (Exception e) { m_Error = e.InnerException?.Message ?? e.Message; return null; }
         }
         public bool isDone { get { return m_Task.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { if (!isDone) return null; return m_Error; } }
         public byte[] bytes { get { return isDone ? m_Task.Result ?? new byte[0] : new byte[0]; } }
         public int size { get { return bytes.Length; } }
@@ -80,7 +73,6 @@ namespace UnityEngine
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public AssetBundle assetBundle { get { return new AssetBundle { m_Bytes = bytes }; } }
         public AudioClip GetAudioClip(bool threeD) { return AudioClip.FromBytes(Path.GetFileName(url), bytes); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaObject : IDisposable

@@ -7,7 +7,6 @@ namespace UnityEngine
         internal static float s_LevelLoadTime;
         internal static bool s_InFixed;
         public static float fixedDeltaTime = 0.02f;
-        public static float maximumDeltaTime = 1f / 3f;
         public static int frameCount { get; private set; }
 
         public static float time { get { return s_Time; } }
@@ -15,8 +14,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return s_Unscaled; } }
         public static float realtimeSinceStartup { get { return s_Real; } }
         public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
-        public static float fixedTime { get { return s_Time; } }
-        public static float smoothDeltaTime { get { return s_Delta; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
 
         internal static void Advance(float dt)
@@ -24,7 +21,7 @@ namespace UnityEngine
             frameCount++;
             s_Unscaled = dt;
             s_Real += dt;
-            s_Delta = System.Math.Min(dt, maximumDeltaTime) * s_TimeScale;
+            s_Delta = System.Math.Min(dt, 1f / 3f) * s_TimeScale;
             s_Time += s_Delta;
         }
         internal static void Reset() { s_Time = s_Real = s_Delta = s_Unscaled = s_LevelLoadTime = 0f; s_TimeScale = 1f; frameCount = 0; fixedDeltaTime = 0.02f; }

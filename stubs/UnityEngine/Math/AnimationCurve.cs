@@ -25,10 +25,6 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys) { SetKeys(keys); }
 
-        public Keyframe[] keys { get => m_Keys.ToArray(); set => SetKeys(value); }
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
-
         void SetKeys(Keyframe[] keys)
         {
             m_Keys.Clear();
@@ -40,32 +36,6 @@ namespace UnityEngine
             sorted.Sort((a, b) => a.k.time != b.k.time ? a.k.time.CompareTo(b.k.time) : a.i.CompareTo(b.i));
             for (int i = 0; i < sorted.Count; i++) m_Keys[i] = sorted[i].k;
         }
-
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-            m_Keys.Insert(i, key);
-            return i;
-        }
-
-        // Like Unity: the new key gets smooth (averaged) tangents.
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i < 0 || m_Keys.Count < 2) return i;
-            Keyframe k = m_Keys[i];
-            float m;
-            if (i == 0) m = Slope(k, m_Keys[1]);
-            else if (i == m_Keys.Count - 1) m = Slope(m_Keys[i - 1], k);
-            else m = 0.5f * (Slope(m_Keys[i - 1], k) + Slope(k, m_Keys[i + 1]));
-            k.inTangent = m; k.outTangent = m;
-            m_Keys[i] = k;
-            return i;
-        }
-
-        static float Slope(Keyframe a, Keyframe b) { float dx = b.time - a.time; return dx != 0f ? (b.value - a.value) / dx : 0f; }
 
         public float Evaluate(float time)
         {
@@ -90,12 +60,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
     }
 }

@@ -33,16 +33,5 @@ namespace UnityEngine
                 return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
             }
         }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(Next01());
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float r = MathF.Sqrt(Next01()), phi = 2f * MathF.PI * Next01();
-                return new Vector2(r * MathF.Cos(phi), r * MathF.Sin(phi));
-            }
-        }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Ray): written for this project's build, not Unity's code.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -15,7 +14,5 @@ namespace UnityEngine
         public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
 
         public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
     }
 }

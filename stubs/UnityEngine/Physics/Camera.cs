@@ -21,10 +21,8 @@ namespace UnityEngine
         public RenderTexture targetTexture;
 
         public float fieldOfView { get { return m_Fov; } set { m_Fov = value; } }
-        public float nearClipPlane { get { return m_Near; } set { m_Near = value; } }
-        public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
-        public float near { get { return m_Near; } set { m_Near = value; } }
-        public float far { get { return m_Far; } set { m_Far = value; } }
+        public float near { get { return m_Near; } }
+        public float far { get { return m_Far; } }
         public bool orthographic { get { return m_Ortho; } set { m_Ortho = value; } }
         public float orthographicSize { get { return m_OrthoSize; } set { m_OrthoSize = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
@@ -35,12 +33,9 @@ namespace UnityEngine
             set { m_Aspect = value; }
         }
         public void ResetAspect() { m_Aspect = -1f; }
-        // Normalized viewport rectangle.
-        public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public Rect pixelRect
         {
             get { float w = TargetWidth, h = TargetHeight; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }
-            set { float w = TargetWidth, h = TargetHeight; m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
         }
         float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }

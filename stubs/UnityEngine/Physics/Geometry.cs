@@ -4,12 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // A collider's shape placed in some frame: a sphere, an oriented box or a capsule (segment p0-p1 swept by r).
+    // A collider's shape placed in some frame: a sphere or an oriented box.
     internal struct Shape
     {
-        internal const int Sphere = 0, Box = 1, Capsule = 2;
+        internal const int Sphere = 0, Box = 1;
         internal int kind;
-        internal Vector3 c, ax, ay, az, e, p0, p1;
+        internal Vector3 c, ax, ay, az, e;
         internal float r;
 
         internal Vector3 Axis(int i) { return i == 0 ? ax : i == 1 ? ay : az; }
@@ -31,28 +31,18 @@ namespace UnityEngine
             float sc = Math.Max(m.MultiplyVector(Vector3.right).magnitude, Math.Max(m.MultiplyVector(Vector3.up).magnitude, m.MultiplyVector(Vector3.forward).magnitude));
             return new Shape { kind = Sphere, c = m.MultiplyPoint3x4(center), r = Math.Abs(radius) * sc };
         }
-        internal static Shape MakeCapsule(Matrix4x4 m, Vector3 center, float radius, float height, int direction)
-        {
-            Vector3 d = m.MultiplyVector(direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up);
-            Vector3 o1 = m.MultiplyVector(direction == 0 ? Vector3.up : Vector3.right), o2 = m.MultiplyVector(direction == 2 ? Vector3.up : Vector3.forward);
-            float r = Math.Abs(radius) * Math.Max(o1.magnitude, o2.magnitude);
-            float half = Math.Max(Math.Abs(height) * d.magnitude * 0.5f - r, 0f);
-            Vector3 c = m.MultiplyPoint3x4(center), u = Unit(d, Vector3.up);
-            return new Shape { kind = Capsule, c = c, r = r, p0 = c - u * half, p1 = c + u * half };
-        }
         static Vector3 Unit(Vector3 v, Vector3 fallback) { float l = v.magnitude; return l > 1e-12f ? v / l : fallback; }
 
         internal Shape Moved(Quaternion q, Vector3 p)
         {
             var s = this;
-            s.c = q * c + p; s.ax = q * ax; s.ay = q * ay; s.az = q * az; s.p0 = q * p0 + p; s.p1 = q * p1 + p;
+            s.c = q * c + p; s.ax = q * ax; s.ay = q * ay; s.az = q * az;
             return s;
         }
 
         internal Bounds Aabb()
         {
             if (kind == Sphere) return new Bounds(c, Vector3.one * (2f * r));
-            if (kind == Capsule) { var b = new Bounds(p0, Vector3.zero); b.Encapsulate(p1); b.Expand(2f * r); return b; }
             Vector3 h = Abs(ax) * e.x + Abs(ay) * e.y + Abs(az) * e.z;
             return new Bounds(c, h * 2f);
         }
@@ -61,7 +51,6 @@ namespace UnityEngine
         internal Vector3 ClosestPoint(Vector3 p)
         {
             if (kind == Sphere) { Vector3 d = p - c; float l = d.magnitude; return l <= r ? p : c + d * (r / l); }
-            if (kind == Capsule) { Vector3 q = Geo.OnSegment(p0, p1, p), d = p - q; float l = d.magnitude; return l <= r ? p : q + d * (r / l); }
             Vector3 o = p - c, res = c;
             for (int i = 0; i < 3; i++) { Vector3 a = Axis(i); float ex = Ext(i); res += a * Mathf.Clamp(Vector3.Dot(o, a), -ex, ex); }
             return res;
@@ -72,12 +61,6 @@ namespace UnityEngine
 
     internal static class Geo
     {
-        internal static Vector3 OnSegment(Vector3 a, Vector3 b, Vector3 p)
-        {
-            Vector3 ab = b - a; float l2 = ab.sqrMagnitude;
-            if (l2 < 1e-12f) return a;
-            return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / l2);
-        }
         // Closest points between segments p1-q1 and p2-q2.
         static void SegmentSegment(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2, out Vector3 c1, out Vector3 c2)
         {
@@ -107,10 +90,7 @@ namespace UnityEngine
             if (a.kind > b.kind) { Contacts(ref b, ref a, margin, outList); Flip(outList, start); return; }
             if (a.kind == Shape.Sphere && b.kind == Shape.Sphere) SphereSphere(a.c, a.r, b.c, b.r, margin, outList);
             else if (a.kind == Shape.Sphere && b.kind == Shape.Box) { SphereBox(a.c, a.r, ref b, margin, outList); Flip(outList, start); }
-            else if (a.kind == Shape.Sphere) SphereSphere(a.c, a.r, OnSegment(b.p0, b.p1, a.c), b.r, margin, outList);
             else if (a.kind == Shape.Box && b.kind == Shape.Box) BoxBox(ref a, ref b, margin, outList);
-            else if (a.kind == Shape.Box) { CapsuleBox(ref b, ref a, margin, outList); Flip(outList, start); }
-            else CapsuleCapsule(ref a, ref b, margin, outList);
         }
         static void Flip(List<ContactGeo> list, int start)
         {
@@ -238,45 +218,6 @@ namespace UnityEngine
             return m;
         }
 
-        // Normal from capsule to box: the end spheres, plus the segment point nearest the box when it lies between them.
-        static void CapsuleBox(ref Shape cap, ref Shape box, float margin, List<ContactGeo> list)
-        {
-            int start = list.Count;
-            SphereBox(cap.p0, cap.r, ref box, margin, list);
-            if ((cap.p1 - cap.p0).sqrMagnitude > 1e-12f) SphereBox(cap.p1, cap.r, ref box, margin, list);
-            Vector3 s = OnSegment(cap.p0, cap.p1, box.c);
-            for (int it = 0; it < 4; it++) s = OnSegment(cap.p0, cap.p1, box.ClosestPoint(s));
-            float segLen = (cap.p1 - cap.p0).magnitude;
-            if (segLen > 1e-6f && Math.Min((s - cap.p0).magnitude, (s - cap.p1).magnitude) > 0.1f * segLen)
-                SphereBox(s, cap.r, ref box, margin, list);
-            Flip(list, start);
-        }
-
-        static void CapsuleCapsule(ref Shape a, ref Shape b, float margin, List<ContactGeo> list)
-        {
-            int start = list.Count;
-            SegmentSegment(a.p0, a.p1, b.p0, b.p1, out Vector3 ca, out Vector3 cb);
-            SphereSphere(ca, a.r, cb, b.r, margin, list);
-            // Lying side by side: add the end points so the pair rests on a line, not a point.
-            Vector3 da = (a.p1 - a.p0).normalized, db = (b.p1 - b.p0).normalized;
-            if (Math.Abs(Vector3.Dot(da, db)) > 0.95f)
-            {
-                foreach (var p in new[] { a.p0, a.p1 }) AddUnique(list, start, p, OnSegment(b.p0, b.p1, p), a.r, b.r, margin);
-                foreach (var p in new[] { b.p0, b.p1 }) AddUnique(list, start, OnSegment(a.p0, a.p1, p), p, a.r, b.r, margin);
-            }
-        }
-        static void AddUnique(List<ContactGeo> list, int start, Vector3 pa, Vector3 pb, float ra, float rb, float margin)
-        {
-            var tmp = new List<ContactGeo>();
-            SphereSphere(pa, ra, pb, rb, margin, tmp);
-            foreach (var c in tmp)
-            {
-                bool dup = false;
-                for (int i = start; i < list.Count; i++) if ((list[i].point - c.point).sqrMagnitude < 0.01f * ra * ra) dup = true;
-                if (!dup) list.Add(c);
-            }
-        }
-
         internal static bool Overlap(Shape a, Shape b)
         {
             var tmp = new List<ContactGeo>();
@@ -286,56 +227,35 @@ namespace UnityEngine
         }
 
         // First hit along the ray (direction normalized) within maxDistance; a ray that starts inside hits nothing, as in Unity.
-        internal static bool Ray(ref Shape s, Vector3 o, Vector3 dir, float maxDistance, out float t, out Vector3 normal)
+        internal static bool Ray(ref Shape s, Vector3 o, Vector3 dir, float maxDistance, out float t)
         {
-            t = 0f; normal = Vector3.zero;
-            if (s.kind == Shape.Sphere) return RaySphere(s.c, s.r, o, dir, maxDistance, out t, out normal);
-            if (s.kind == Shape.Capsule)
-            {
-                if ((o - OnSegment(s.p0, s.p1, o)).sqrMagnitude <= s.r * s.r) return false;
-                bool hit = false; t = float.MaxValue;
-                foreach (var end in new[] { s.p0, s.p1 })
-                    if (RaySphere(end, s.r, o, dir, maxDistance, out float te, out Vector3 ne) && te < t) { t = te; normal = ne; hit = true; }
-                Vector3 axis = s.p1 - s.p0; float len = axis.magnitude;
-                if (len > 1e-6f)
-                {
-                    Vector3 u = axis / len, m = o - s.p0;
-                    Vector3 dp = dir - u * Vector3.Dot(dir, u), mp = m - u * Vector3.Dot(m, u);
-                    float qa = dp.sqrMagnitude, qb = 2f * Vector3.Dot(mp, dp), qc = mp.sqrMagnitude - s.r * s.r, disc = qb * qb - 4f * qa * qc;
-                    if (qa > 1e-12f && disc >= 0f)
-                    {
-                        float tc = (-qb - MathF.Sqrt(disc)) / (2f * qa), along = Vector3.Dot(m + dir * tc, u);
-                        if (tc >= 0f && tc <= maxDistance && along >= 0f && along <= len && tc < t) { t = tc; normal = (mp + dp * tc) / s.r; hit = true; }
-                    }
-                }
-                return hit;
-            }
+            t = 0f;
+            if (s.kind == Shape.Sphere) return RaySphere(s.c, s.r, o, dir, maxDistance, out t);
             Vector3 lo = o - s.c;
-            float tmin = float.MinValue, tmax = float.MaxValue; int enter = -1; float enterSign = 1f;
+            float tmin = float.MinValue, tmax = float.MaxValue; int enter = -1;
             for (int i = 0; i < 3; i++)
             {
                 Vector3 a = s.Axis(i); float ex = s.Ext(i), po = Vector3.Dot(lo, a), pd = Vector3.Dot(dir, a);
                 if (Math.Abs(pd) < 1e-9f) { if (po < -ex || po > ex) return false; continue; }
-                float t1 = (-ex - po) / pd, t2 = (ex - po) / pd, sign = -1f;
-                if (t1 > t2) { float tt = t1; t1 = t2; t2 = tt; sign = 1f; }
-                if (t1 > tmin) { tmin = t1; enter = i; enterSign = sign; }
+                float t1 = (-ex - po) / pd, t2 = (ex - po) / pd;
+                if (t1 > t2) { float tt = t1; t1 = t2; t2 = tt; }
+                if (t1 > tmin) { tmin = t1; enter = i; }
                 if (t2 < tmax) tmax = t2;
                 if (tmin > tmax) return false;
             }
             if (enter < 0 || tmin < 0f || tmin > maxDistance) return false;
-            t = tmin; normal = s.Axis(enter) * enterSign;
+            t = tmin;
             return true;
         }
-        static bool RaySphere(Vector3 c, float r, Vector3 o, Vector3 dir, float maxDistance, out float t, out Vector3 normal)
+        static bool RaySphere(Vector3 c, float r, Vector3 o, Vector3 dir, float maxDistance, out float t)
         {
-            t = 0f; normal = Vector3.zero;
+            t = 0f;
             Vector3 m = o - c; float b = Vector3.Dot(m, dir), cc = m.sqrMagnitude - r * r;
             if (cc <= 0f) return false;
             float disc = b * b - cc;
             if (b > 0f || disc < 0f) return false;
             t = -b - MathF.Sqrt(disc);
             if (t > maxDistance) return false;
-            normal = (m + dir * t) / r;
             return true;
         }
     }

@@ -40,18 +40,6 @@ namespace UnityEngine
             return list;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray, out _, maxDistance, layerMask);
-        }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             hitInfo = default(RaycastHit);
@@ -59,10 +47,6 @@ namespace UnityEngine
             foreach (var h in RaycastAll(ray, maxDistance, layerMask))
                 if (!any || h.distance < hitInfo.distance) { hitInfo = h; any = true; }
             return any;
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
         }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -72,7 +56,7 @@ namespace UnityEngine
             {
                 if (((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 Shape s = c.WorldShape();
-                if (Geo.Ray(ref s, ray.origin, ray.direction, maxDistance, out float t, out Vector3 n)) hits.Add(new RaycastHit(c, ray.GetPoint(t), n, t));
+                if (Geo.Ray(ref s, ray.origin, ray.direction, maxDistance, out float t)) hits.Add(new RaycastHit(c, ray.GetPoint(t), t));
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
@@ -137,7 +121,7 @@ namespace UnityEngine
         sealed class Pair
         {
             internal Collider a, b; internal Rigidbody ra, rb; internal bool trigger, carried;
-            internal Vector3 relVel; internal ContactGeo[] points;
+            internal ContactGeo[] points;
         }
         struct Cached { internal Vector3 p; internal float ln; internal Vector3 lt; }
 
@@ -270,10 +254,7 @@ namespace UnityEngine
                         }
                         long key = Key(A.c, B.c);
                         if (closest <= kTouch && !found.ContainsKey(key))
-                        {
-                            Vector3 p0 = geo[0].point;
-                            found[key] = new Pair { a = A.c, b = B.c, ra = ba.rb, rb = bb.rb, points = geo.ToArray(), relVel = bb.VelAt(p0 - bb.WorldCom) - ba.VelAt(p0 - ba.WorldCom) };
-                        }
+                            found[key] = new Pair { a = A.c, b = B.c, ra = ba.rb, rb = bb.rb, points = geo.ToArray() };
                     }
 
                 Solve(contacts, h);
@@ -308,8 +289,8 @@ namespace UnityEngine
             {
                 b.kinFromPos = b.pos; b.kinFromRot = b.rot;
                 b.kinToPos = rb.m_HasMovePos ? rb.m_MovePos : b.pos;
-                b.kinToRot = rb.m_HasMoveRot ? rb.m_MoveRot : b.rot;
-                b.kinMove = rb.m_HasMovePos || rb.m_HasMoveRot;
+                b.kinToRot = b.rot;
+                b.kinMove = rb.m_HasMovePos;
                 // Velocity seen by what it pushes: the planned move, or how far a script carried it since the last step.
                 Vector3 from = b.kinMove ? b.kinFromPos : rb.m_Synced ? rb.m_LastPos : b.pos;
                 Quaternion fromRot = b.kinMove ? b.kinFromRot : rb.m_Synced ? rb.m_LastRot : b.rot;
@@ -321,11 +302,10 @@ namespace UnityEngine
             {
                 if (b.teleported) rb.WakeUp();
                 if (rb.m_HasMovePos) { b.pos = rb.m_MovePos; b.teleported = true; }
-                if (rb.m_HasMoveRot) { b.rot = Quaternion.Normalize(rb.m_MoveRot); b.teleported = true; }
                 b.awake = b.moving = b.everMoved = !rb.m_Sleeping;
                 b.v = rb.m_Velocity; b.w = rb.m_AngularVelocity;
             }
-            rb.m_HasMovePos = rb.m_HasMoveRot = false;
+            rb.m_HasMovePos = false;
         }
         static Vector3 AngularVelocity(Quaternion from, Quaternion to, float dt)
         {
@@ -363,19 +343,15 @@ namespace UnityEngine
                 I = new Vector3(sz.y * sz.y + sz.z * sz.z, sz.x * sz.x + sz.z * sz.z, sz.x * sz.x + sz.y * sz.y) * (m / 12f);
             }
             b.invMass = b.kinematic ? 0f : 1f / m;
-            b.invI = b.kinematic || rb.freezeRotation ? Vector3.zero : new Vector3(1f / Math.Max(I.x, 1e-9f), 1f / Math.Max(I.y, 1e-9f), 1f / Math.Max(I.z, 1e-9f));
+            b.invI = b.kinematic ? Vector3.zero : new Vector3(1f / Math.Max(I.x, 1e-9f), 1f / Math.Max(I.y, 1e-9f), 1f / Math.Max(I.z, 1e-9f));
             if (!b.kinematic)
             {
                 // What scripts added since the last step.
-                b.UpdateInertia();
-                bool awake = b.awake; b.awake = true;
                 b.v += rb.m_LinDeltaV + rb.m_LinAccel * dt;
-                b.w += b.InvIWorld(rb.m_AngImpulse + rb.m_Torque * dt) + rb.m_AngDeltaW + rb.m_AngAccel * dt;
-                b.awake = awake;
-                if (!b.awake || rb.freezeRotation) b.w = Vector3.zero;
+                if (!b.awake) b.w = Vector3.zero;
                 if (!b.awake) b.v = Vector3.zero;
             }
-            rb.m_LinDeltaV = rb.m_LinAccel = rb.m_Torque = rb.m_AngImpulse = rb.m_AngAccel = rb.m_AngDeltaW = Vector3.zero;
+            rb.m_LinDeltaV = rb.m_LinAccel = Vector3.zero;
         }
 
         // Sleeping bodies wake when something moving comes near them, and with them what they touch (the whole pile, as an island).
@@ -533,10 +509,10 @@ namespace UnityEngine
         }
         static void Send(Pair p, string message, bool exit)
         {
-            SendSide(p, p.a, p.b, message, exit, false);
-            SendSide(p, p.b, p.a, message, exit, true);
+            SendSide(p, p.a, p.b, message, exit);
+            SendSide(p, p.b, p.a, message, exit);
         }
-        static void SendSide(Pair p, Collider self, Collider other, string message, bool exit, bool isB)
+        static void SendSide(Pair p, Collider self, Collider other, string message, bool exit)
         {
             if (self.m_Destroyed || self.m_GameObject == null) return;
             object arg = other;
@@ -544,8 +520,8 @@ namespace UnityEngine
             {
                 var points = new List<ContactPoint>();
                 if (!exit && p.points != null)
-                    foreach (var g in p.points) points.Add(new ContactPoint(g.point, isB ? g.normal : -g.normal, self, other, g.sep));
-                arg = new Collision(other, isB ? -p.relVel : p.relVel, points.ToArray());
+                    foreach (var g in p.points) points.Add(new ContactPoint(g.point));
+                arg = new Collision(other, points.ToArray());
             }
             var go = self.m_GameObject;
             if (go.InScene && go.activeInHierarchy) Engine.Send(go, message, arg);
@@ -556,12 +532,10 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        Vector3 m_Point, m_Normal; float m_Distance; Collider m_Collider;
-        internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance) { m_Collider = collider; m_Point = point; m_Normal = normal; m_Distance = distance; }
-        public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-        public Collider collider { get { return m_Collider; } }
+        Vector3 m_Point; float m_Distance; Collider m_Collider;
+        internal RaycastHit(Collider collider, Vector3 point, float distance) { m_Collider = collider; m_Point = point; m_Distance = distance; }
+        public Vector3 point { get { return m_Point; } }
+        public float distance { get { return m_Distance; } }
         public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
         // The rigidbody's transform when the collider belongs to one, as in Unity.
         public Transform transform { get { var rb = rigidbody; return rb != null ? rb.transform : m_Collider != null ? m_Collider.transform : null; } }
@@ -569,29 +543,21 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        Vector3 m_Point, m_Normal; Collider m_This, m_Other; float m_Separation;
-        internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider, float separation)
-        { m_Point = point; m_Normal = normal; m_This = thisCollider; m_Other = otherCollider; m_Separation = separation; }
+        Vector3 m_Point;
+        internal ContactPoint(Vector3 point)
+        { m_Point = point; }
         public Vector3 point { get { return m_Point; } }
-        // Points away from the other collider, toward this one.
-        public Vector3 normal { get { return m_Normal; } }
-        public Collider thisCollider { get { return m_This; } }
-        public Collider otherCollider { get { return m_Other; } }
-        public float separation { get { return m_Separation; } }
     }
 
     // What a collision message carries about the other side.
     public class Collision
     {
-        readonly Collider m_Collider; readonly Rigidbody m_Rigidbody; readonly Vector3 m_RelativeVelocity; readonly ContactPoint[] m_Contacts;
-        internal Collision(Collider other, Vector3 relativeVelocity, ContactPoint[] contacts)
-        { m_Collider = other; m_Rigidbody = other.attachedRigidbody; m_RelativeVelocity = relativeVelocity; m_Contacts = contacts; }
+        readonly Collider m_Collider; readonly Rigidbody m_Rigidbody; readonly ContactPoint[] m_Contacts;
+        internal Collision(Collider other, ContactPoint[] contacts)
+        { m_Collider = other; m_Rigidbody = other.attachedRigidbody; m_Contacts = contacts; }
         public Collider collider { get { return m_Collider; } }
         public Rigidbody rigidbody { get { return m_Rigidbody; } }
         public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider != null ? m_Collider.gameObject : null; } }
-        public Transform transform { get { return m_Rigidbody != null ? m_Rigidbody.transform : m_Collider != null ? m_Collider.transform : null; } }
-        // The other side's velocity minus this side's, at the first contact, before the impact was resolved.
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
         public ContactPoint[] contacts { get { return m_Contacts; } }
     }
 }

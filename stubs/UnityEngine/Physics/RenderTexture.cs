@@ -9,11 +9,9 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         internal Color[] pixels = new Color[0];
-        bool m_Created;
         public int depth;
         public RenderTextureFormat format;
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width; this.height = height; this.depth = depth; this.format = format;
@@ -26,11 +24,8 @@ namespace UnityEngine
         {
             int n = System.Math.Max(width, 0) * System.Math.Max(height, 0);
             if (pixels.Length != n) pixels = new Color[n];
-            m_Created = true;
             return true;
         }
-        public void Release() { m_Created = false; pixels = new Color[0]; }
-        public bool IsCreated() { return m_Created; }
 
         static readonly List<RenderTexture> s_Free = new List<RenderTexture>();
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)

@@ -9,16 +9,15 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         float m_Mass = 1f, m_Drag, m_AngularDrag = 0.05f, m_MaxAngularVelocity = 7f;
-        bool m_UseGravity = true, m_IsKinematic, m_FreezeRotation, m_ComSet;
+        bool m_UseGravity = true, m_IsKinematic, m_ComSet;
         Vector3 m_Com;
         [NonSerialized] internal Vector3 m_Velocity, m_AngularVelocity;
 
         // Step-to-step state, not copied by Instantiate.
-        // World-space: linear acceleration and velocity change; torque, angular impulse, angular acceleration and velocity change.
-        [NonSerialized] internal Vector3 m_LinAccel, m_LinDeltaV, m_Torque, m_AngImpulse, m_AngAccel, m_AngDeltaW;
-        [NonSerialized] internal bool m_HasMovePos, m_HasMoveRot;
+        // World-space: linear acceleration and velocity change.
+        [NonSerialized] internal Vector3 m_LinAccel, m_LinDeltaV;
+        [NonSerialized] internal bool m_HasMovePos;
         [NonSerialized] internal Vector3 m_MovePos;
-        [NonSerialized] internal Quaternion m_MoveRot;
         [NonSerialized] internal bool m_Sleeping, m_Synced;
         [NonSerialized] internal float m_QuietTime;
         [NonSerialized] internal Vector3 m_LastPos;
@@ -33,13 +32,9 @@ namespace UnityEngine
         public float maxAngularVelocity { get { return m_MaxAngularVelocity; } set { m_MaxAngularVelocity = Math.Max(value, 0f); } }
         public bool useGravity { get { return m_UseGravity; } set { if (m_UseGravity != value) { m_UseGravity = value; WakeUp(); } } }
         public bool isKinematic { get { return m_IsKinematic; } set { if (m_IsKinematic != value) { m_IsKinematic = value; WakeUp(); } } }
-        public bool freezeRotation { get { return m_FreezeRotation; } set { m_FreezeRotation = value; } }
         // Local to the transform (unscaled); by default the middle of the attached colliders.
         public Vector3 centerOfMass { get { return m_ComSet ? m_Com : m_AutoCom; } set { m_Com = value; m_ComSet = true; WakeUp(); } }
         internal bool CenterOfMassSet { get { return m_ComSet; } }
-
-        public Vector3 position { get { return transform.position; } set { transform.position = value; WakeUp(); } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; WakeUp(); } }
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
@@ -53,22 +48,8 @@ namespace UnityEngine
             }
             WakeUp();
         }
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-        // Force and Impulse go through the inertia at the step; Acceleration and VelocityChange act on the angular velocity directly.
-        public void AddTorque(Vector3 torque, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: m_Torque += torque; break;
-                case ForceMode.Acceleration: m_AngAccel += torque; break;
-                case ForceMode.Impulse: m_AngImpulse += torque; break;
-                default: m_AngDeltaW += torque; break;
-            }
-            WakeUp();
-        }
         // Unity's explosion: along the line from the explosion (lowered by upwardsModifier) to the body's centre,
         // falling off linearly with the distance from the explosion to the nearest collider surface.
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
         {
@@ -83,10 +64,8 @@ namespace UnityEngine
         }
 
         public void MovePosition(Vector3 position) { m_MovePos = position; m_HasMovePos = true; WakeUp(); }
-        public void MoveRotation(Quaternion rot) { m_MoveRot = rot; m_HasMoveRot = true; WakeUp(); }
 
         public void Sleep() { m_Sleeping = true; m_Velocity = m_AngularVelocity = Vector3.zero; }
         public void WakeUp() { m_Sleeping = false; m_QuietTime = 0f; }
-        public bool IsSleeping() { return m_Sleeping; }
     }
 }

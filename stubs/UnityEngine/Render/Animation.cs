@@ -2,7 +2,6 @@
 // not Unity's code. Nothing is drawn or heard; state is kept as set. Clips carry no curves: an Animation keeps each state's time
 // (advanced once a frame by the engine with the scaled delta time) and sends the clip's events as time passes them.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -25,13 +24,7 @@ namespace UnityEngine
         readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
         // Stand-in: Unity computes the length from the curves; here the host sets it.
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); }
-        }
         public void AddEvent(AnimationEvent evt) { if (evt != null) m_Events.Add(evt); }
         internal List<AnimationEvent> SortedEvents { get { return m_Events.OrderBy(e => e.time).ToList(); } }
     }
@@ -57,11 +50,6 @@ namespace UnityEngine
         public float time { get { return m_Time; } set { m_Time = value; m_Session++; } }
         public float normalizedTime { get { return length > 0f ? m_Time / length : 0f; } set { time = value * length; } }
         public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { if (value) Start(); else { m_Enabled = false; m_Session++; } }
-        }
 
         internal void Start()
         {
@@ -144,7 +132,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         AnimationClip m_Clip;
         List<AnimationClip> m_Clips = new List<AnimationClip>();
@@ -194,13 +182,6 @@ namespace UnityEngine
             for (int i = m_Names.Count - 1; i >= 0; i--) if (m_Names[i] == clipName) { m_Names.RemoveAt(i); m_Clips.RemoveAt(i); }
             m_States?.RemoveAll(s => s.name == clipName);
         }
-        public void RemoveClip(AnimationClip clip)
-        {
-            for (int i = m_Clips.Count - 1; i >= 0; i--) if (m_Clips[i] == clip) { m_Names.RemoveAt(i); m_Clips.RemoveAt(i); }
-            m_States?.RemoveAll(s => s.clip == clip);
-        }
-        public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
-        public int GetClipCount() { return m_Clips.Count; }
 
         public bool Play() { return m_Clip != null && Play(m_Clip.name); }
         public bool Play(string animation)
@@ -211,7 +192,6 @@ namespace UnityEngine
             s.Start();
             return true;
         }
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f); }
         public void CrossFade(string animation, float fadeLength)
         {
             var s = Find(animation);
@@ -220,21 +200,9 @@ namespace UnityEngine
             if (!s.m_Enabled) { s.Start(); s.weight = fadeLength > 0f ? 0f : 1f; }
             s.FadeTo(1f, fadeLength, false);
         }
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            var s = Find(animation);
-            if (s == null) return;
-            if (!s.m_Enabled) { s.Start(); s.weight = 0f; }
-            s.FadeTo(targetWeight, fadeLength, false);
-        }
         public void Stop() { foreach (var s in States) s.Stop(); }
         public void Stop(string name) { this[name]?.Stop(); }
-        public void Rewind() { foreach (var s in States) s.time = 0f; }
         public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
-        public void Sample() { }
-        public IEnumerator GetEnumerator() { return States.ToList().GetEnumerator(); }
 
         AnimationState Find(string name)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
-        public bool isReadyToPlay { get { return true; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -65,7 +64,6 @@ namespace UnityEngine
         float m_Volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public int priority = 128;
 

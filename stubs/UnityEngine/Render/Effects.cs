@@ -7,19 +7,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
     public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 
     public sealed class Light : Behaviour
     {
-        public LightType type = LightType.Point;
         public Color color = Color.white;
         public float intensity = 1f;
-        public float range = 10f;
-        public float spotAngle = 30f;
         public LightRenderMode renderMode;
-        public LightShadows shadows;
     }
 
     public sealed class ParticleSystem : Component
@@ -36,10 +30,6 @@ namespace UnityEngine
         [NonSerialized] float m_Clock, m_Time, m_AliveUntil = float.NegativeInfinity;
         [NonSerialized] int m_LastFrame = int.MinValue;
 
-        public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
-        public bool isStopped { get { return !m_Playing && !m_Paused && !IsAlive(false); } }
-        public float time { get { return m_Time; } set { m_Time = value; } }
 
         IEnumerable<ParticleSystem> Systems(bool withChildren)
         {
@@ -47,15 +37,7 @@ namespace UnityEngine
         }
         public void Play() { Play(true); }
         public void Play(bool withChildren) { foreach (var s in Systems(withChildren)) s.Start(); }
-        public void Stop() { Stop(true); }
-        public void Stop(bool withChildren) { foreach (var s in Systems(withChildren)) { s.m_Touched = true; s.m_Playing = s.m_Emitting = s.m_Paused = false; } }
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { foreach (var s in Systems(withChildren)) { s.m_Touched = true; if (s.m_Playing) s.m_Paused = true; } }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { foreach (var s in Systems(withChildren)) s.m_AliveUntil = float.NegativeInfinity; }
-        public bool IsAlive() { return IsAlive(true); }
         public bool IsAlive(bool withChildren) { return Systems(withChildren).Any(s => s.m_Emitting || s.m_Clock < s.m_AliveUntil); }
-        public void Emit(int count) { m_Touched = true; if (count > 0) m_AliveUntil = Math.Max(m_AliveUntil, m_Clock + startLifetime); }
 
         void Start()
         {
@@ -96,24 +78,18 @@ namespace UnityEngine
         public bool emit = true;
         public float minEmission = 50f, maxEmission = 50f;
         public float minEnergy = 3f, maxEnergy = 3f;
-        public float minSize = 0.1f, maxSize = 0.1f;
         public bool enabled = true;
 
         [NonSerialized] float m_Clock, m_Carry;
         [NonSerialized] List<KeyValuePair<float, int>> m_Alive = new List<KeyValuePair<float, int>>();
-        // Stand-in only: every particle made since the component was.
-        [NonSerialized] public int emittedCount;
 
         internal override bool IsEnabled { get { return enabled; } }
-        public int particleCount { get { return m_Alive.Where(a => a.Key > m_Clock).Sum(a => a.Value); } }
         public void Emit() { Emit((int)Math.Round(Between(minEmission, maxEmission))); }
         public void Emit(int count)
         {
             if (count <= 0) return;
-            emittedCount += count;
             m_Alive.Add(new KeyValuePair<float, int>(m_Clock + Between(minEnergy, maxEnergy), count));
         }
-        public void ClearParticles() { m_Alive.Clear(); }
         static float Between(float a, float b) { return a + (b - a) * (float)s_Random.NextDouble(); }
 
         internal override void EngineUpdate(float dt)
@@ -131,13 +107,9 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
             if (!s_Shaders.TryGetValue(name, out var s)) s_Shaders[name] = s = new Shader { name = name };
             return s;
         }
-        public bool isSupported { get { return true; } }
-        public int renderQueue { get { return name.Contains("Transparent") || name.Contains("Particles") ? 3000 : 2000; } }
         internal string[] Properties
         {
             get
@@ -35,22 +33,15 @@ namespace UnityEngine
         Shader m_Shader;
         // Replaced, never changed in place, so that a copy made by Instantiate does not share edits.
         Dictionary<string, object> m_Props = new Dictionary<string, object>();
-        int m_RenderQueue = -1;
         internal Renderer m_Owner; // the renderer that made this material as its own instance (Renderer.material)
 
         public Material(Shader shader) { m_Shader = shader; }
         public Material(Material source)
         {
             if (source == null) throw new ArgumentNullException(nameof(source));
-            m_Shader = source.m_Shader; m_Props = source.m_Props; m_RenderQueue = source.m_RenderQueue; name = source.name;
+            m_Shader = source.m_Shader; m_Props = source.m_Props; name = source.name;
         }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
-        public int renderQueue
-        {
-            get { return m_RenderQueue >= 0 ? m_RenderQueue : m_Shader != null ? m_Shader.renderQueue : 2000; }
-            set { m_RenderQueue = value; }
-        }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
@@ -70,8 +61,6 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset) { Set("o:", propertyName, offset); }
         public Vector2 GetTextureScale(string propertyName) { return Get("s:", propertyName, Vector2.one); }
         public void SetTextureScale(string propertyName, Vector2 scale) { Set("s:", propertyName, scale); }
-        public float GetFloat(string propertyName) { return Get("f:", propertyName, 0f); }
-        public void SetFloat(string propertyName, float value) { Set("f:", propertyName, value); }
         public bool HasProperty(string propertyName)
         {
             return m_Props.Keys.Any(k => k.Substring(2) == propertyName) || (m_Shader != null && m_Shader.Properties.Contains(propertyName));

@@ -89,20 +89,11 @@ namespace UnityEngine
         public bool useWorldSpace = true;
 
         public void SetColors(Color start, Color end) { m_StartColor = start; m_EndColor = end; }
-        public void SetWidth(float start, float end) { m_StartWidth = start; m_EndWidth = end; }
-        public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
         public void SetPosition(int index, Vector3 position)
         {
             if (index < 0 || index >= m_Positions.Length) { Debug.LogError("LineRenderer.SetPosition index out of bounds!"); return; }
             m_Positions[index] = position;
         }
-        // Stand-in only (Unity 4 has no getters): what was set, for the host to read.
-        public int positionCount { get { return m_Positions.Length; } }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-        public Color startColor { get { return m_StartColor; } }
-        public Color endColor { get { return m_EndColor; } }
-        public float startWidth { get { return m_StartWidth; } }
-        public float endWidth { get { return m_EndWidth; } }
 
         internal override Bounds WorldBounds()
         {
@@ -158,7 +149,6 @@ namespace UnityEngine
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = value == null ? s_NoV3 : (Vector3[])value.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = value == null ? s_NoV2 : (Vector2[])value.Clone(); } }
         public Vector2[] uv2 { get { return (Vector2[])m_UV2.Clone(); } set { m_UV2 = value == null ? s_NoV2 : (Vector2[])value.Clone(); } }
-        public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = value == null ? s_NoColor : (Color[])value.Clone(); } }
         public int vertexCount { get { return m_Vertices.Length; } }
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
@@ -179,7 +169,6 @@ namespace UnityEngine
             get { return m_SubMeshes.SelectMany(s => s).ToArray(); }
             set { m_SubMeshes = new[] { value == null ? new int[0] : (int[])value.Clone() }; RecalculateBounds(); }
         }
-        public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
         public void SetTriangles(int[] triangles, int submesh)
         {
             if (submesh < 0 || submesh >= m_SubMeshes.Length) { Debug.LogError("Failed setting triangles. Submesh index is out of bounds."); return; }

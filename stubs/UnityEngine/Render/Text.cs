@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine (TextMesh, Font, CharacterInfo, TextAnchor, TextAlignment, FontStyle): written for this project's
+// Stand-in for the Unity engine (TextMesh, Font, CharacterInfo, TextAnchor, FontStyle): written for this project's
 // build, not Unity's code. Nothing is drawn or heard; state is kept as set.
 //
-// Text size rule (TextMesh bounds, GUIText screen rect), in font pixels:
+// Text size rule (TextMesh bounds), in font pixels:
 //   size px   = fontSize, or when 0 the font's fontSize (16 when there is no font);
 //   a glyph's advance = its CharacterInfo.width when the font lists the character (scaled by px / info.size when both are set),
 //                       else px / 2; a tab is tabSize spaces;
@@ -9,23 +9,17 @@
 // A TextMesh turns pixels into local units with characterSize / 10 and places the box by its anchor (UpperLeft: x in [0, w],
 // y in [-h, 0]; centre and right, middle and lower likewise) at z = offsetZ; the renderer transforms that box to world space.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-    public enum TextAlignment { Left = 0, Center = 1, Right = 2 }
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
     public struct CharacterInfo
     {
         public int index;
-        public Rect uv;
-        public Rect vert;
         public float width;
         public int size;
-        public FontStyle style;
-        public bool flipped;
     }
 
     public sealed class Font : Object
@@ -42,9 +36,7 @@ namespace UnityEngine
             set { m_Info = value == null ? new CharacterInfo[0] : (CharacterInfo[])value.Clone(); }
         }
         // A font listing no characters stands for a dynamic font, which has them all.
-        public bool HasCharacter(char c) { return m_Info.Length == 0 || m_Info.Any(i => i.index == c); }
         public bool GetCharacterInfo(char ch, out CharacterInfo info) { return GetCharacterInfo(ch, out info, 0, FontStyle.Normal); }
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) { return GetCharacterInfo(ch, out info, size, FontStyle.Normal); }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
         {
             foreach (var i in m_Info) if (i.index == ch) { info = i; return true; }
@@ -85,14 +77,11 @@ namespace UnityEngine
         public string text = "";
         public Font font;
         public int fontSize;
-        public FontStyle fontStyle;
         public float characterSize = 1f;
         public TextAnchor anchor = TextAnchor.UpperLeft;
-        public TextAlignment alignment = TextAlignment.Left;
         public float lineSpacing = 1f;
         public int tabSize = 4;
         public float offsetZ;
-        public bool richText = true;
         public Color color = Color.white;
 
         internal Bounds LocalBounds()

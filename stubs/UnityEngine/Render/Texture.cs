@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Texture, Texture2D, TextureFormat, TextureWrapMode, FilterMode): written for this project's build,
+// Stand-in for the Unity engine (Texture, Texture2D, TextureFormat): written for this project's build,
 // not Unity's code. Nothing is drawn or heard; state is kept as set. Pixels are kept in Unity's order (rows bottom-up);
 // LoadImage reads only the size of a PNG or JPEG (the pixels stay blank); EncodeToPNG writes a real PNG.
 using System;
@@ -8,15 +8,11 @@ using System.IO.Compression;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public class Texture2D : Texture
@@ -34,22 +30,6 @@ namespace UnityEngine
         Color[] Pixels { get { if (m_Pixels.Length != width * height) Array.Resize(ref m_Pixels, width * height); return m_Pixels; } }
 
         public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length < width * height) throw new ArgumentException("Array size must be at least width*height");
-            Array.Copy(colors, Pixels, width * height);
-        }
-        public Color GetPixel(int x, int y)
-        {
-            if (width == 0 || height == 0) return default(Color);
-            if (wrapMode == TextureWrapMode.Repeat) { x = ((x % width) + width) % width; y = ((y % height) + height) % height; }
-            else { x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1); }
-            return Pixels[y * width + x];
-        }
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = color; }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         // Copies from RenderTexture.active (the screen when none: nothing is drawn there, so black).
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
