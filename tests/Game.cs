@@ -18,4 +18,7 @@ public static class Game
         if (boot) { Host.Boot(); Host.Run(2f); }
         return dir;
     }
+
+    // A finger taps the screen at x, y; then the game runs on for wait seconds.
+    public static void Tap(float x, float y, float wait = 1f) { Host.Tap(x, y); Host.PlayInput(); Host.Run(wait); }
 }

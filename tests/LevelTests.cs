@@ -27,7 +27,6 @@ public class LevelTests
         Host.Run(1f);
     }
     static void Throw(float x, float yEnd, float y0 = 60f) { Host.Swipe(x, y0, x, yEnd, 0.25f); Host.PlayInput(); }
-    static void Tap(float x, float y, float wait = 1f) { Host.Tap(x, y); Host.PlayInput(); Host.Run(wait); }
     static GameObject[] Cans() { return Object.FindObjectsOfType<Puszka>().Select(p => p.gameObject).ToArray(); }
     static void OutOfBalls() { Throw(640f, 650f); Host.Run(3.5f); }
 
@@ -135,7 +134,7 @@ public class LevelTests
         OutOfBalls();
         Assert.True(Status.extraBallDialogVisible);
         Assert.Equal(new Vector3(-1.5f, 0f, 0f), Status.ExtraBallButton.transform.Find("ExtraBall").localPosition);
-        Tap(490f, 360f, 4f);
+        Game.Tap(490f, 360f, 4f);
         Assert.Equal(1, Advertisement.adsShown);
         Assert.Equal(1, Status.BallsNo_Local);
         Assert.False(GameStatus.extraBallAvailable);
@@ -143,7 +142,7 @@ public class LevelTests
         OutOfBalls();
         Assert.False(Status.extraBallDialogVisible);
         Assert.True(Status.tryAgain);
-        Tap(640f, 410f, 3f);
+        Game.Tap(640f, 410f, 3f);
         Assert.True(GameStatus.extraBallAvailable);
         Assert.Empty(Host.Errors);
     }
@@ -157,7 +156,7 @@ public class LevelTests
         Level(balls: 1);
         Advertisement.hostResult = result;
         OutOfBalls();
-        Tap(x, 360f, 1.5f);
+        Game.Tap(x, 360f, 1.5f);
         Assert.True(Status.tryAgain);
         Assert.False(Status.extraBallDialogVisible);
         Assert.Equal(0, Status.BallsNo_Local);
@@ -169,14 +168,14 @@ public class LevelTests
         Level(balls: 1);
         Throw(640f, 430f);
         Host.Run(4f);
-        Tap(790f, 360f, 3f);
+        Game.Tap(790f, 360f, 3f);
         Assert.Equal(3, PlayerPrefs.GetInt("HighScore1"));
         Assert.Equal(0, PlayerPrefs.GetInt("HighScore2"));
         Assert.True(Status.HighScoreStamp.activeSelf);
         Assert.Equal(3, PlayGameServices.leaderboardScores["YOUR_LEADERBOARD_ID_BARLOCATION"].Values.Single());
         Assert.Contains("Buu: Buu", AudioSource.Played);
         Assert.Equal(new Vector3(0f, 0.5f, 0f), Status.ContinueButton.transform.Find("TryAgain").localPosition);
-        Tap(640f, 410f, 3f);
+        Game.Tap(640f, 410f, 3f);
         Assert.Equal(5, Status.BallsNo_Local);
         Assert.Equal(0, Status.Points_Local);
         Assert.Equal("Best 3", Status.HighScoreText.text);
@@ -199,17 +198,17 @@ public class LevelTests
     public void J18_RestartMenuMuteAndEscapeAskAndAct()
     {
         Level();
-        Tap(1230f, 560f);
+        Game.Tap(1230f, 560f);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(Vector3.forward, GameGUI.instance.YesNoDialogR.transform.localPosition);
-        Tap(760f, 310f);
+        Game.Tap(760f, 310f);
         Assert.Equal(2f, Time.timeScale);
         Assert.False(Status.block);
 
-        Tap(1230f, 360f);
+        Game.Tap(1230f, 360f);
         Assert.Equal(1, GameStatus.MuteSound);
         Assert.Equal(0f, AudioListener.volume);
-        Tap(1230f, 360f);
+        Game.Tap(1230f, 360f);
         Assert.Equal(1f, AudioListener.volume);
 
         Host.Key(KeyCode.Escape); Host.PlayInput();
@@ -219,13 +218,13 @@ public class LevelTests
 
         Throw(640f, 430f);
         Host.Run(2f);
-        Tap(1230f, 560f);
-        Tap(520f, 310f, 3f);
+        Game.Tap(1230f, 560f);
+        Game.Tap(520f, 310f, 3f);
         Assert.Equal(5, Status.BallsNo_Local);
         Assert.Equal(0, Status.Points_Local);
 
-        Tap(1230f, 460f);
-        Tap(520f, 310f, 3f);
+        Game.Tap(1230f, 460f);
+        Game.Tap(520f, 310f, 3f);
         Assert.Equal("Menu", Host.LoadedScene);
         Assert.Empty(Host.Errors);
     }
@@ -236,9 +235,9 @@ public class LevelTests
         string dir = Level(balls: 1);
         Throw(640f, 430f);
         Host.Run(4f);
-        Tap(790f, 360f, 3f);
+        Game.Tap(790f, 360f, 3f);
         EtceteraAndroid.grantPermissions = true;
-        Tap(740f, 270f, 2f);
+        Game.Tap(740f, 270f, 2f);
         string path = Path.Combine(dir, "CK1_HiScore.jpg");
         Assert.Equal(path, EtceteraAndroid.lastSharedPath);
         Assert.Equal("I scored 3 points in Can Knockdown!", EtceteraAndroid.lastSharedText);
@@ -248,7 +247,7 @@ public class LevelTests
 
         File.Delete(path);
         Directory.CreateDirectory(path);
-        Tap(740f, 270f, 2f);
+        Game.Tap(740f, 270f, 2f);
         Assert.Contains(EtceteraAndroid.openAlerts, a => a.Title == "Error!" && a.Message == "Could not save picture!");
     }
 

@@ -37,7 +37,6 @@ public class MenuTests
         return t.EncodeToPNG();
     }
 
-    static void Tap(float x, float y, float wait = 1f) { Host.Tap(x, y); Host.PlayInput(); Host.Run(wait); }
     static GameObject Find(string name) { return GameObject.Find(name); }
     static bool Active(string name) { var go = Find(name); return go != null && go.activeInHierarchy; }
     static Container Box { get { return Container.instance; } }
@@ -47,7 +46,7 @@ public class MenuTests
     {
         Menu();
         Assert.Empty(Host.Errors);
-        Tap(388, 540, 0.1f);
+        Game.Tap(388, 540, 0.1f);
         Assert.Equal("Level 1", Host.LoadedScene);
         Assert.Equal("barlocation", PlayerPrefs.GetString("SelectedBoard"));
     }
@@ -63,7 +62,7 @@ public class MenuTests
             Menu(owned: owned);
             Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
             // Owned: no Buy Extra Stuff strip, so Winter Play sits a row lower.
-            Tap(388, owned ? 396 : 468);
+            Game.Tap(388, owned ? 396 : 468);
             if (owned)
             {
                 Assert.Equal("Level 2", Host.LoadedScene);
@@ -83,7 +82,7 @@ public class MenuTests
     public void HighscoresShowsTheLeaderboards()
     {
         Menu();
-        Tap(388, 396);
+        Game.Tap(388, 396);
         Assert.Equal("leaderboards", Prime31.PlayGameServices.lastShown);
         Assert.Equal(Box.ShowPos, Box.transform.localPosition);
         Assert.Empty(Host.Errors);
@@ -94,14 +93,14 @@ public class MenuTests
     {
         Menu();
         Assert.True(Box.Exclamation.activeSelf);
-        Tap(388, 324);
+        Game.Tap(388, 324);
         Assert.True(Box.Screen1.activeSelf);
         Assert.True(Active("Back"));
         Assert.False(Box.Exclamation.activeSelf);
         Assert.Equal(5, PlayerPrefs.GetInt("NewsVersion"));
-        Tap(712, 378);
+        Game.Tap(712, 378);
         Assert.Contains("http://127.0.0.1:9/news", Host.OpenedUrls);
-        Tap(136, 630);
+        Game.Tap(136, 630);
         Assert.False(Box.Screen1.activeSelf);
         Assert.False(Active("Back"));
         Assert.Equal(Box.ShowPos, Box.transform.localPosition);
@@ -113,7 +112,7 @@ public class MenuTests
     {
         Menu();
         Assert.True(Box.ExclamationPromo.activeSelf);
-        Tap(388, 252, 0.1f);
+        Game.Tap(388, 252, 0.1f);
         Assert.Equal("Promo", Host.LoadedScene);
         Assert.Equal(1, PlayerPrefs.GetInt("PROMO_CK3"));
     }
@@ -122,7 +121,7 @@ public class MenuTests
     public void BuyExtraStuffShowsTheUpsellWithTheStorePrice()
     {
         Menu();
-        Tap(388, 180);
+        Game.Tap(388, 180);
         Assert.True(Box.Screen2.activeSelf);
         Assert.True(Active("Back"));
         Assert.Equal("<size=60>0</size>.99 USD", Find("Price").GetComponent<TextMesh>().text);
@@ -140,7 +139,7 @@ public class MenuTests
         Assert.Equal(shown, Box.ExtrasButton.activeSelf);
         Assert.Equal(shown, Box.CK2Preview.activeSelf);
         // The strips close up: Play sits two rows lower without them.
-        Tap(388, shown ? 540 : 396, 0.1f);
+        Game.Tap(388, shown ? 540 : 396, 0.1f);
         Assert.Equal("Level 1", Host.LoadedScene);
     }
 
@@ -149,16 +148,16 @@ public class MenuTests
     {
         Menu();
         Application.internetReachability = NetworkReachability.NotReachable;
-        foreach (int x in new[] { 712, 802, 892, 1162 }) Tap(x, 72, 0.3f);
+        foreach (int x in new[] { 712, 802, 892, 1162 }) Game.Tap(x, 72, 0.3f);
         Assert.Empty(Host.OpenedUrls);
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        foreach (int x in new[] { 712, 802, 892, 1162 }) Tap(x, 72, 0.3f);
+        foreach (int x in new[] { 712, 802, 892, 1162 }) Game.Tap(x, 72, 0.3f);
         Assert.Equal(new[] { "http://www.studio.example", "http://www.facebook.com/examplestudio.fan?sk=wall",
             "https://twitter.com/#!/examplestudiogames", "http://studio.example/MoreGames/" }, Host.OpenedUrls);
-        Tap(982, 72, 0.3f);
+        Game.Tap(982, 72, 0.3f);
         Assert.Equal("achievements", Prime31.PlayGameServices.lastShown);
         Assert.Empty(Host.Errors);
-        Tap(1144, 540, 0.1f);
+        Game.Tap(1144, 540, 0.1f);
         Assert.Equal("Minicans", Host.LoadedScene);
     }
 
@@ -168,10 +167,10 @@ public class MenuTests
         Menu();
         var icon = Find("5 Google Plus").GetComponent<Renderer>();
         Assert.True(Prime31.PlayGameServices.isSignedIn());
-        Tap(1072, 72);
+        Game.Tap(1072, 72);
         Assert.False(Prime31.PlayGameServices.isSignedIn());
         Assert.Equal(0.35f, icon.material.color.a, 2);
-        Tap(1072, 72);
+        Game.Tap(1072, 72);
         Assert.True(Prime31.PlayGameServices.isSignedIn());
         Assert.Equal(1f, icon.material.color.a, 2);
         Assert.Empty(Host.Errors);
@@ -207,8 +206,8 @@ public class MenuTests
         Assert.Equal(online, Box.ExtrasButton.activeSelf);
         if (online)
         {
-            Tap(388, 324);
-            Tap(712, 378);
+            Game.Tap(388, 324);
+            Game.Tap(712, 378);
             Assert.Empty(Host.OpenedUrls);
             Assert.Equal(-1, PlayerPrefs.GetInt("NewsVersion", -1));
         }
@@ -245,7 +244,7 @@ public class MenuTests
         // Longer than its 9-unit box: it shrinks to fit.
         Assert.True(buy.characterSize < 0.6f);
         Assert.InRange(buy.GetComponent<Renderer>().bounds.size.x, 8.9f, 9.01f);
-        Tap(388, 180);
+        Game.Tap(388, 180);
         Assert.Equal("font_POLISH", Find("Price").GetComponent<TextMesh>().font.name);
         Host.Key(KeyCode.Alpha1); Host.PlayInput();
         Assert.Equal("menu_font", Find("Price").GetComponent<TextMesh>().font.name);
@@ -261,20 +260,20 @@ public class MenuTests
     public void ConsoleOpensAddsLinesKeepsItsStateAndResetsTheSave()
     {
         Menu();
-        Tap(50, 700, 0.1f);
+        Game.Tap(50, 700, 0.1f);
         Assert.Contains("Button 'EXIT CONSOLE' (20,160,280,40)", GUI.Drawn);
-        Tap(480, 600, 0.1f);
-        Tap(480, 500, 0.1f);
-        Tap(480, 500, 0.1f);
+        Game.Tap(480, 600, 0.1f);
+        Game.Tap(480, 500, 0.1f);
+        Game.Tap(480, 500, 0.1f);
         Assert.Contains(GUI.Drawn, d => d.StartsWith("Label '\\n0\\n1\\n\\n"));
         Application.LoadLevel("Menu");
         Host.Run(1.2f);
         Assert.Contains("Button 'add line' (330,200,300,40)", GUI.Drawn);
-        Tap(160, 540, 0.1f);
+        Game.Tap(160, 540, 0.1f);
         Assert.Equal(0, PlayerPrefs.GetInt("consoleVisible"));
         Assert.Contains("Button 'CONSOLE' (0,0,100,40)", GUI.Drawn);
-        Tap(50, 700, 0.1f);
-        Tap(160, 40, 0.1f);
+        Game.Tap(50, 700, 0.1f);
+        Game.Tap(160, 40, 0.1f);
         Assert.False(PlayerPrefs.HasKey("LaunchNum"));
         Assert.False(PlayerPrefs.HasKey("consoleVisible"));
         Assert.Empty(Host.Errors);

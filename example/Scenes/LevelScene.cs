@@ -6,23 +6,12 @@ using UnityEngine;
 
 public static class LevelScene
 {
-    static GameObject Shown(string name, Transform parent, Vector3 p, Vector3 scale, string tex)
-    {
-        var go = Kit.Obj(name, parent, p.x, p.y, p.z);
-        go.transform.localScale = scale;
-        go.Add<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { name = tex, mainTexture = Kit.Tex(tex) };
-        return go;
-    }
     static GameObject Box(string name, Transform parent, Vector3 p, Vector3 size, string tag)
     {
         var go = Kit.Obj(name, parent, p.x, p.y, p.z);
         go.Add<BoxCollider>(b => b.size = size);
         go.tag = tag;
         return go;
-    }
-    static AudioSource Sfx(string name, Transform parent)
-    {
-        return Kit.Obj(name, parent).Add<AudioSource>(a => { a.playOnAwake = false; a.clip = AudioClip.Create(name, 4410, 1, 44100, false); });
     }
     static Animation Anim(GameObject go, params string[] clips)
     {
@@ -37,7 +26,7 @@ public static class LevelScene
     }
     static GUIIconSwitcher Icons(string name, Transform parent, float x, float y, int n)
     {
-        var go = Shown(name, parent, new Vector3(x, y, 0f), Vector3.one * 0.4f, name);
+        var go = Kit.Shown(name, parent, new Vector3(x, y, 0f), Vector3.one * 0.4f, name);
         go.Add<FastGUITextureC>(f => { f.Wymiary = Vector2.one; f.UvWidth = new Vector2(1f, 1f / n); });
         var uv = new Vector2[n];
         for (int i = 0; i < n; i++) uv[i] = new Vector2(0f, (float)i / n);
@@ -46,7 +35,7 @@ public static class LevelScene
     // A GUI button: start is where it waits, end where Open slides it.
     static GameObject Button(string name, Transform parent, Vector3 start, Vector3 end, Vector3 size, GameObject client)
     {
-        var go = Shown(name, parent, start, Vector3.one, "btn_" + name);
+        var go = Kit.Shown(name, parent, start, Vector3.one, "btn_" + name);
         go.Add<BoxCollider>(b => b.size = size);
         go.Add<AnimButton>(a => a.client = client);
         go.Add<ButtonsWlot>(w => { w.start = start; w.end = end; });
@@ -54,7 +43,7 @@ public static class LevelScene
     }
     static GameObject Can(Transform level, float x, float y, string tex, GameObject shadow)
     {
-        var can = Shown("Puszka", level, new Vector3(x, y, 0f), Vector3.one, tex);
+        var can = Kit.Shown("Puszka", level, new Vector3(x, y, 0f), Vector3.one, tex);
         can.Add<BoxCollider>(b => b.size = new Vector3(0.4f, 0.6f, 0.4f));
         can.Add<Rigidbody>();
         can.Add<Puszka>();
@@ -64,7 +53,7 @@ public static class LevelScene
     // Levels/Level1: a pyramid of six cans; Level2: its top can is the bonus can; Level3: a bomb in the bottom row.
     static void RegisterLevels()
     {
-        var canShadow = Host.MakeAsset(Shown("CanShadow", null, Vector3.zero, new Vector3(0.5f, 0.2f, 0.01f), "can_shadow"));
+        var canShadow = Host.MakeAsset(Kit.Shown("CanShadow", null, Vector3.zero, new Vector3(0.5f, 0.2f, 0.01f), "can_shadow"));
         var fx = Kit.Obj("Explosion");
         var flash = Kit.Obj("Light", fx.transform);
         flash.Add<Light>();
@@ -97,15 +86,15 @@ public static class LevelScene
         Kit.Obj("Ambient").Add<SetAmbient>(s => s.Ambient = winter ? new Color(0.6f, 0.7f, 0.9f) : new Color(0.5f, 0.4f, 0.3f));
 
         var sounds = Kit.Obj("Sounds").Add<Sounds>();
-        sounds.click_in = Sfx("click_in", sounds.transform);
-        sounds.click_out = Sfx("click_out", sounds.transform);
-        sounds.wall_wood_hit = Sfx("wall_wood_hit", sounds.transform);
-        foreach (var s in new[] { "Oklaski1", "Oklaski2", "Oklaski3", "OklaskiShort" }) Sfx(s, null);
-        var buu = Sfx("Buu", null);
+        sounds.click_in = Kit.Sound("click_in", sounds.transform);
+        sounds.click_out = Kit.Sound("click_out", sounds.transform);
+        sounds.wall_wood_hit = Kit.Sound("wall_wood_hit", sounds.transform);
+        foreach (var s in new[] { "Oklaski1", "Oklaski2", "Oklaski3", "OklaskiShort" }) Kit.Sound(s, null);
+        var buu = Kit.Sound("Buu", null);
         Localization.Add();
         Kit.Obj("SocialManager").Add<SocialManager>();
 
-        var table = winter ? Shown("Pien", null, new Vector3(0f, -0.5f, 7f), Vector3.one, "stump") : Shown("Stol", null, new Vector3(0f, -0.5f, 7f), Vector3.one, "table");
+        var table = winter ? Kit.Shown("Pien", null, new Vector3(0f, -0.5f, 7f), Vector3.one, "stump") : Kit.Shown("Stol", null, new Vector3(0f, -0.5f, 7f), Vector3.one, "table");
         table.Add<BoxCollider>(b => b.size = new Vector3(4f, 1f, 2f));
         table.tag = "shelf";
         if (winter) table.Add<Pien>();
@@ -119,22 +108,22 @@ public static class LevelScene
         });
         if (!winter)
         {
-            var piorun = Shown("Piorun", null, new Vector3(0f, 4f, 9.5f), Vector3.one, "lightning");
+            var piorun = Kit.Shown("Piorun", null, new Vector3(0f, 4f, 9.5f), Vector3.one, "lightning");
             piorun.Add<MeshFilter>();
             var ctrls = new Transform[3];
             for (int i = 0; i < 3; i++) ctrls[i] = Kit.Obj("Ctrl" + i, piorun.transform, -2f + 2f * i, i == 1 ? 1f : 0f).transform;
             piorun.Add<Piorun2>(p => { p.Spine = piorun.Add<RNS>(); p.ExternalCtrls = ctrls; p.Radius = Kit.Ramp(0.2f, 0.05f); });
         }
-        var lampa = Shown("Lampa", null, new Vector3(0f, 6f, 6f), Vector3.one, "lamp");
+        var lampa = Kit.Shown("Lampa", null, new Vector3(0f, 6f, 6f), Vector3.one, "lamp");
         Anim(lampa, "Light");
         lampa.Add<AnimSpeedControl>();
 
-        var ballShadow = Host.MakeAsset(Shown("BallShadow", null, Vector3.zero, new Vector3(0.3f, 0.15f, 0.01f), "ball_shadow"));
-        var bullet = Shown("Bullet", null, new Vector3(0f, -50f, 0f), Vector3.one * 0.24f, "ball");
+        var ballShadow = Host.MakeAsset(Kit.Shown("BallShadow", null, Vector3.zero, new Vector3(0.3f, 0.15f, 0.01f), "ball_shadow"));
+        var bullet = Kit.Shown("Bullet", null, new Vector3(0f, -50f, 0f), Vector3.one * 0.24f, "ball");
         bullet.tag = "ball";
         bullet.Add<SphereCollider>();
         bullet.Add<Rigidbody>(r => r.mass = 10f);
-        bullet.Add<AudioSource>(a => { a.playOnAwake = false; a.clip = AudioClip.Create("ball_hit", 4410, 1, 44100, false); });
+        bullet.Add<AudioSource>(a => { a.playOnAwake = false; a.clip = Kit.Snd("ball_hit"); });
         bullet.Add<Ball>();
         bullet.Add<ShadowBall>(s => s.shadow = ballShadow);
         Host.MakeAsset(bullet);
@@ -143,13 +132,13 @@ public static class LevelScene
         var guiCam = Kit.Obj("GUI Camera", gui.transform, 0f, 0f, -10f).Add<Camera>(c => { c.orthographic = true; c.orthographicSize = 3.6f; c.depth = 1f; c.clearFlags = CameraClearFlags.Depth; });
         var g = gui.transform;
         var tutorial = Kit.Obj("Tutorial", null, 100f, -2.6f, 0f);
-        var head = Shown("Arrow Head", tutorial.transform, new Vector3(0f, 2.5f, 0f), Vector3.one * 0.5f, "arrow_head");
+        var head = Kit.Shown("Arrow Head", tutorial.transform, new Vector3(0f, 2.5f, 0f), Vector3.one * 0.5f, "arrow_head");
         tutorial.Add<TutorialArrow>(t => { t.ArrowHead = head; t.Line = tutorial.Add<LineRenderer>(); });
         tutorial.Add<MrSelfdestruct>(m => m.KillDelay = 2f);
         Host.MakeAsset(tutorial);
 
-        var cien = Shown("PilkaCien", null, new Vector3(-0.5f, 0.401f, -23.33f), new Vector3(0.2f, 0.001f, 0.2f), "ball_shadow");
-        var kulka = Shown("PilkaNaBlacie", null, new Vector3(-0.5f, 0.5f, -23.33f), Vector3.one * 0.2f, "ball");
+        var cien = Kit.Shown("PilkaCien", null, new Vector3(-0.5f, 0.401f, -23.33f), new Vector3(0.2f, 0.001f, 0.2f), "ball_shadow");
+        var kulka = Kit.Shown("PilkaNaBlacie", null, new Vector3(-0.5f, 0.5f, -23.33f), Vector3.one * 0.2f, "ball");
         kulka.Add<SphereCollider>();
         kulka.Add<Rigidbody>(r => { r.mass = 2f; r.drag = 5f; });
         var naBlacie = kulka.Add<PilkaNaBlacie>(p => { p.Cien = cien; p._Mesh = kulka; });
@@ -192,10 +181,10 @@ public static class LevelScene
         var no = new GameObject[2];
         for (int i = 0; i < 2; i++)
         {
-            dialogs[i] = Shown("YesNoDialog" + "LR"[i], g, new Vector3(0f, -8f, 1f), Vector3.one, i == 0 ? "dialog_menu" : "dialog_restart");
+            dialogs[i] = Kit.Shown("YesNoDialog" + "LR"[i], g, new Vector3(0f, -8f, 1f), Vector3.one, i == 0 ? "dialog_menu" : "dialog_restart");
             dialogs[i].Add<ButtonsWlot>(w => { w.start = new Vector3(0f, -8f, 1f); w.end = new Vector3(0f, 0f, 1f); });
-            yes[i] = Shown("Yes", dialogs[i].transform, new Vector3(-1.2f, -0.5f, -0.5f), Vector3.one, "btn_yes");
-            no[i] = Shown("No", dialogs[i].transform, new Vector3(1.2f, -0.5f, -0.5f), Vector3.one, "btn_no");
+            yes[i] = Kit.Shown("Yes", dialogs[i].transform, new Vector3(-1.2f, -0.5f, -0.5f), Vector3.one, "btn_yes");
+            no[i] = Kit.Shown("No", dialogs[i].transform, new Vector3(1.2f, -0.5f, -0.5f), Vector3.one, "btn_no");
             foreach (var b in new[] { yes[i], no[i] }) { b.Add<BoxCollider>(c => c.size = new Vector3(1.6f, 0.8f, 0.2f)); b.Add<AnimButton>(); }
         }
         gameGui.Add<GameGUI>(gg =>
@@ -214,16 +203,16 @@ public static class LevelScene
             l.StartAnim = a["start"].clip; l.GameAnim = a["game"].clip; l.EndAnim = a["end"].clip; l.ExtraBallAnim = a["extra_ball"].clip;
         });
         var lightEnd = Kit.Obj("Light End", null, 0f, 8f, 5f).Add<Light>(l => { l.enabled = false; l.intensity = 0f; });
-        var bonus = Shown("BonusZnaczek", g, new Vector3(-3f, 3.2f, 0f), Vector3.one * 0.6f, "bonus_badge");
+        var bonus = Kit.Shown("BonusZnaczek", g, new Vector3(-3f, 3.2f, 0f), Vector3.one * 0.6f, "bonus_badge");
         Anim(bonus, "pulse");
-        var extraBadge = Shown("ExtraBallZnaczek", g, new Vector3(5.8f, 2.6f, 0f), Vector3.one * 0.5f, "extra_ball_badge");
-        var avatar = Shown("Avatar", g, new Vector3(-0.6f, 3.2f, 0f), Vector3.one * 0.5f, "avatar");
+        var extraBadge = Kit.Shown("ExtraBallZnaczek", g, new Vector3(5.8f, 2.6f, 0f), Vector3.one * 0.5f, "extra_ball_badge");
+        var avatar = Kit.Shown("Avatar", g, new Vector3(-0.6f, 3.2f, 0f), Vector3.one * 0.5f, "avatar");
         Kit.Obj("GameStatus").Add<GameStatus>(s =>
         {
             s.gameObject.Add<AudioSource>(a => a.playOnAwake = false);
             s.LevelID = level;
             s.BallsText = Icons("Balls", g, 5f, 3.2f, 6);
-            s.HighScoreStamp = Shown("HighScoreStamp", g, new Vector3(-4f, 2.2f, 0f), Vector3.one, "record_stamp");
+            s.HighScoreStamp = Kit.Shown("HighScoreStamp", g, new Vector3(-4f, 2.2f, 0f), Vector3.one, "record_stamp");
             s.PointsText = Text("Points", g, -6f, 3.4f, "0");
             s.HighScoreText = Text("HighScore", g, -6f, 3f, "Best {0}");
             s.ToBeatText = Text("ToBeat", g, 0f, 3.4f, "{1}: {0}");
@@ -233,12 +222,12 @@ public static class LevelScene
             s.BonusText = Text("BonusText", bonus.transform, 0f, 0f, "2");
             s.ExtraBallZnaczek = extraBadge;
             s.ExtraBallText = Text("ExtraBallText", extraBadge.transform, 0f, 0f, "1");
-            s.ExtraBallShowDialogSfx = AudioClip.Create("extra_ball_dialog", 4410, 1, 44100, false);
-            s.ExtraBallCreatedSfx = AudioClip.Create("extra_ball_created", 4410, 1, 44100, false);
+            s.ExtraBallShowDialogSfx = Kit.Snd("extra_ball_dialog");
+            s.ExtraBallCreatedSfx = Kit.Snd("extra_ball_created");
             s.Buu = buu;
             s.KreskiLeveli = new GUIIconSwitcher[4];
             for (int i = 0; i < 4; i++) s.KreskiLeveli[i] = Icons("Kreski" + i, g, 2.6f + 0.5f * i, 3.3f, 5);
-            s.Fader = Shown("Fader", g, new Vector3(0f, 0f, -5f), new Vector3(12.8f, 7.2f, 1f), "fader");
+            s.Fader = Kit.Shown("Fader", g, new Vector3(0f, 0f, -5f), new Vector3(12.8f, 7.2f, 1f), "fader");
             s.LightCtrl = lightCtrl;
             s.LightMain = light;
             s.LightEnd = lightEnd;

@@ -8,13 +8,9 @@ public static class MenuScene
 {
     static Font s_Font;
 
-    static Material Mat(string tex) { return new Material(Shader.Find("Transparent/Diffuse")) { mainTexture = Kit.Tex(tex) }; }
-
     static GameObject Quad(string name, Transform parent, float x, float y, float w, float h, bool collider = false)
     {
-        var go = Kit.Obj(name, parent, x, y);
-        go.transform.localScale = new Vector3(w, h, 1f);
-        go.Add<MeshRenderer>().sharedMaterial = Mat(name.ToLowerInvariant().Replace(' ', '_'));
+        var go = Kit.Shown(name, parent, new Vector3(x, y, 0f), new Vector3(w, h, 1f), name.ToLowerInvariant().Replace(' ', '_'));
         if (collider) go.Add<BoxCollider>();
         return go;
     }
@@ -59,14 +55,9 @@ public static class MenuScene
         return go;
     }
 
-    static AudioSource Sound(Transform parent, string name)
-    {
-        return Kit.Obj(name, parent).Add<AudioSource>(a => { a.clip = AudioClip.Create(name, 4410, 1, 44100, false); a.playOnAwake = false; });
-    }
-
     public static void Build()
     {
-        s_Font = new Font("menu_font") { material = Mat("menu_font") };
+        s_Font = new Font("menu_font") { material = Kit.Mat("menu_font") };
         string news = Environment.GetEnvironmentVariable("CK_NEWS_URL") ?? Kit.DataUrl("news/");
 
         var cam = Kit.Obj("Menu Camera", null, 0f, 0f, -10f).Add<Camera>(c => { c.orthographic = true; c.orthographicSize = 10f; });
@@ -75,8 +66,8 @@ public static class MenuScene
         var sounds = Kit.Obj("Sounds");
         sounds.Add<Sounds>(s =>
         {
-            s.click_in = Sound(sounds.transform, "click_in"); s.click_out = Sound(sounds.transform, "click_out");
-            s.wall_wood_hit = Sound(sounds.transform, "wall_wood_hit");
+            s.click_in = Kit.Sound("click_in", sounds.transform); s.click_out = Kit.Sound("click_out", sounds.transform);
+            s.wall_wood_hit = Kit.Sound("wall_wood_hit", sounds.transform);
         });
         var light = Kit.Obj("light1", null, 0f, 5f, -5f);
         var lightAnim = light.Add<Animation>(a => { a.playAutomatically = false; });

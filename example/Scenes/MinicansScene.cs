@@ -8,15 +8,9 @@ public static class MinicansScene
     public const string Word = "CK3";
     const int DialogLayer = 8;
 
-    static Material Mat(string tex) { return new Material(Shader.Find("Diffuse")) { name = tex, mainTexture = tex == null ? null : Kit.Tex(tex) }; }
-    static AudioClip Snd(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
-    static AudioSource Sfx(string name, Transform parent, float seconds, bool loop = false)
-    {
-        return Kit.Obj(name, parent).Add<AudioSource>(a => { a.clip = Snd(name, seconds); a.playOnAwake = false; a.loop = loop; });
-    }
     static MeshRenderer Image(string name, Transform parent, float x, float y, float z, string tex)
     {
-        return Kit.Obj(name, parent, x, y, z).Add<MeshRenderer>(r => r.sharedMaterial = Mat(tex));
+        return Kit.Obj(name, parent, x, y, z).Add<MeshRenderer>(r => r.sharedMaterial = Kit.Mat(tex));
     }
     static TextMesh Text(string name, Transform parent, float x, float y, string text)
     {
@@ -37,12 +31,6 @@ public static class MinicansScene
         go.layer = DialogLayer;
         Box(go, w, h, 0.1f);
         return go;
-    }
-    static AnimationClip Clip(string name, float length, string evt = null)
-    {
-        var c = Kit.Clip(name, length);
-        if (evt != null) c.AddEvent(new AnimationEvent { time = length, functionName = evt });
-        return c;
     }
     static Animation Anim(GameObject go, AnimationClip clip, params AnimationClip[] more)
     {
@@ -70,13 +58,13 @@ public static class MinicansScene
         Kit.Obj("SocialManager").Add<SocialManager>();
 
         var music = Kit.Obj("Music");
-        music.Add<AudioSource>(a => { a.clip = Snd("song_1", 12f); a.playOnAwake = true; });
-        music.Add<MusicManager>(m => { m._FadeInOutCurve = Kit.Ramp(0f, 1f); m._Songs = new[] { music.GetComponent<AudioSource>().clip, Snd("song_2", 10f) }; });
-        Sfx("Glos Tla", null, 20f, true);
+        music.Add<AudioSource>(a => { a.clip = Kit.Snd("song_1", 12f); a.playOnAwake = true; });
+        music.Add<MusicManager>(m => { m._FadeInOutCurve = Kit.Ramp(0f, 1f); m._Songs = new[] { music.GetComponent<AudioSource>().clip, Kit.Snd("song_2", 10f) }; });
+        Kit.Sound("Glos Tla", null, 20f).loop = true;
 
         var stageLight = Kit.Obj("Stage Light", null, 0f, 8f, -2f).Add<Light>(l => l.intensity = 1f);
         var overLight = Kit.Obj("GameOver Light", null, 0f, 8f, -2f).Add<Light>(l => { l.intensity = 2f; l.color = Color.red; l.enabled = false; });
-        Kit.Obj("SlowMotion").Add<SlowMotion>(s => { s._MusicSlowMotion = Sfx("SlowMotion Music", null, 12f, true); s._Light = stageLight; s._LightColor = new Color(1f, 0.5f, 0.2f); });
+        Kit.Obj("SlowMotion").Add<SlowMotion>(s => { (s._MusicSlowMotion = Kit.Sound("SlowMotion Music", null, 12f)).loop = true; s._Light = stageLight; s._LightColor = new Color(1f, 0.5f, 0.2f); });
         Kit.Obj("LightManager").Add<LightManager>(l => { l._StageLight = stageLight; l._GameOverLight = overLight; l._AnimLight = Kit.Ramp(0f, 1f); });
 
         // The stage: two shelves the cans walk (lower left to right, upper right to left), the back wall, side bumpers, the to-beat glass.
@@ -98,28 +86,28 @@ public static class MinicansScene
         {
             var b = Kit.Obj(i == 0 ? "Bumper L" : "Bumper R", null, i == 0 ? -17f : 17f, 2f, 0f);
             Box(b, 1f, 30f, 10f);
-            b.Add<AudioSource>(a => { a.clip = Snd("bumper", 0.3f); a.playOnAwake = false; });
+            b.Add<AudioSource>(a => { a.clip = Kit.Snd("bumper", 0.3f); a.playOnAwake = false; });
             b.Add<ColliderBox>(); b.Add<SfxAfterHit>();
         }
         var glass = Image("ToBeat Glass", null, 7f, 1f, 9f, "glass");
-        glass.gameObject.Add<ToBeatBrokenGlass>(g => { g._Renderer = glass; g._SfxBrokenGlass = Sfx("Glass Sfx", glass.transform, 1f); g._TextureBrokenGlass = Kit.Tex("glass_broken"); g._Collider = Box(glass.gameObject, 3f, 2f, 0.2f); });
+        glass.gameObject.Add<ToBeatBrokenGlass>(g => { g._Renderer = glass; g._SfxBrokenGlass = Kit.Sound("Glass Sfx", glass.transform, 1f); g._TextureBrokenGlass = Kit.Tex("glass_broken"); g._Collider = Box(glass.gameObject, 3f, 2f, 0.2f); });
 
         var timeCan = Kit.Obj("TimeCan", null, -6f, 0.9f, 3f);
         var tcRoot = Image("TimeCan Body", timeCan.transform, 0f, 0f, 0f, "time_can").transform;
         timeCan.Add<Rigidbody>(r => { r.isKinematic = true; r.useGravity = false; });
-        Anim(timeCan, Clip("TimeCanFly", 6f, "EvEndAnimation"));
+        Anim(timeCan, Kit.Clip("TimeCanFly", 6f, "EvEndAnimation"));
         timeCan.Add<TimeCan>(t =>
         {
             t._Collider = Box(timeCan, 0.8f, 1.2f, 0.8f); t._Root = tcRoot; t._Trail = timeCan.Add<TrailRenderer>();
-            t._AudioSource = Sfx("TimeCan Sfx", timeCan.transform, 1f); t._ClipActive = Snd("time_can_active", 1f); t._ClipHitByBall = Snd("time_can_hit", 0.5f);
+            t._AudioSource = Kit.Sound("TimeCan Sfx", timeCan.transform, 1f); t._ClipActive = Kit.Snd("time_can_active", 1f); t._ClipHitByBall = Kit.Snd("time_can_hit", 0.5f);
             t._ExtraSeconds = 5; t._HitForceFactor = 6f; t._HitRotationFactor = 5f;
         });
 
         var shadow = Host.MakeAsset(Kit.Obj("CanShadow"));
-        shadow.Add<MeshRenderer>(r => r.sharedMaterial = Mat(null));
+        shadow.Add<MeshRenderer>(r => r.sharedMaterial = Kit.Mat(null));
         var flag = Kit.Obj("FlagAfterHit");
         flag.Add<Rigidbody>(r => r.mass = 0.2f); Box(flag, 0.6f, 0.4f, 0.05f);
-        flag.Add<MeshRenderer>(r => r.sharedMaterial = Mat(null)); flag.Add<DestroyOnInvisible>();
+        flag.Add<MeshRenderer>(r => r.sharedMaterial = Kit.Mat(null)); flag.Add<DestroyOnInvisible>();
         Text("Left", flag.transform, -0.2f, 0f, ""); Text("Right", flag.transform, 0.2f, 0f, "");
         Host.MakeAsset(flag);
         var kill = Can("InstantKillCan", null, shadow, flag, true);
@@ -134,7 +122,7 @@ public static class MinicansScene
         // The word on the HUD, points, effects, sounds.
         var gui = Kit.Obj("GUI", null, 100f, 0f, 0f).transform;
         var strGo = Kit.Obj("StringManager", gui);
-        Anim(strGo, Clip("StartGame", 2f, "EvEndAnimation"));
+        Anim(strGo, Kit.Clip("StartGame", 2f, "EvEndAnimation"));
         var chars = new StringManager.StringData[Word.Length];
         for (int i = 0; i < Word.Length; i++)
             chars[i] = new StringManager.StringData { _StrChar = Word.Substring(i, 1), _GOCharOn = Image("Char " + Word[i], strGo.transform, i - 1f, 3.1f, 0f, "char_" + Word[i] + "_on").gameObject };
@@ -153,11 +141,11 @@ public static class MinicansScene
         var sfx = Kit.Obj("SfxManager").transform;
         sfx.gameObject.Add<SfxManager>(s =>
         {
-            s._SfxHitWrongCan = Sfx("Sfx Wrong", sfx, 0.5f); s._SfxHitCorrectCan = Sfx("Sfx Correct", sfx, 0.5f); s._CharLightOnPichAnimation = Kit.Ramp(1f, 1.5f);
-            s._SfxNakrecanie = Sfx("Sfx Nakrecanie", sfx, 3f, true); s._SfxGameOver = Sfx("Sfx GameOver", sfx, 2f); s._SfxStringCompleted = Sfx("Sfx Word", sfx, 1f);
+            s._SfxHitWrongCan = Kit.Sound("Sfx Wrong", sfx, 0.5f); s._SfxHitCorrectCan = Kit.Sound("Sfx Correct", sfx, 0.5f); s._CharLightOnPichAnimation = Kit.Ramp(1f, 1.5f);
+            (s._SfxNakrecanie = Kit.Sound("Sfx Nakrecanie", sfx, 3f)).loop = true; s._SfxGameOver = Kit.Sound("Sfx GameOver", sfx, 2f); s._SfxStringCompleted = Kit.Sound("Sfx Word", sfx, 1f);
         });
         var popup = Host.MakeAsset(Kit.Obj("PointsPopUpText"));
-        popup.Add<TextMesh>(); Anim(popup, Clip("PointsUp", 1f));
+        popup.Add<TextMesh>(); Anim(popup, Kit.Clip("PointsUp", 1f));
         Kit.Obj("PointsPopUp").Add<PointsPopUpManager>(p => p._PointsPrefab = popup);
 
         var toBeatPanel = Kit.Obj("ToBeat Panel", gui, -6f, -3.6f, 0f);
@@ -165,14 +153,14 @@ public static class MinicansScene
         Kit.Obj("ToBeat").Add<ToBeatManager>(t =>
         {
             t._AvatarDefaultTexture = Kit.Tex("avatar_default"); t._AvatarToBeat = avatar; t._AliasToBeat = Text("Alias", toBeatPanel.transform, 1f, 0f, "{0}: {1}");
-            t._AvatarSwitch = Anim(avatar.gameObject, Clip("AvatarSwitch", 0.5f)); t._ScaleInOut = toBeatPanel.Add<DialogScaleInOut>();
+            t._AvatarSwitch = Anim(avatar.gameObject, Kit.Clip("AvatarSwitch", 0.5f)); t._ScaleInOut = toBeatPanel.Add<DialogScaleInOut>();
         });
 
         // The thrower: a swipe from the bottom fifth of the screen throws the ball that lies on the table.
         var ball = Host.MakeAsset(Kit.Obj("Ball"));
         ball.tag = "ball";
         ball.Add<SphereCollider>(c => c.radius = 0.3f); ball.Add<Rigidbody>(r => r.mass = 5f);
-        ball.Add<MeshRenderer>(r => r.sharedMaterial = Mat("ball")); ball.Add<AudioSource>(a => { a.clip = Snd("ball_hit", 0.3f); a.playOnAwake = false; });
+        ball.Add<MeshRenderer>(r => r.sharedMaterial = Kit.Mat("ball")); ball.Add<AudioSource>(a => { a.clip = Kit.Snd("ball_hit", 0.3f); a.playOnAwake = false; });
         ball.Add<Ball>(); ball.Add<DestroyOnInvisible>();
         var tableBall = Image("Table Ball", null, 0f, -1.3f, -4.5f, "ball").gameObject;
         tableBall.Add<SphereCollider>(c => c.radius = 0.3f); tableBall.Add<Rigidbody>(r => r.isKinematic = true);
@@ -211,9 +199,9 @@ public static class MinicansScene
             c._Flag = flagGo; c._FlagAfterHit = flagAfterHit; c._Shadow = shadow; c._CanCollider = col.transform; c._Root = root;
             c._Object = body.gameObject.Add<CharCanObject>(); c._LeftText = Text("Left", flagGo.transform, -0.2f, 0f, "");
             c._RightText = Text("Right", flagGo.transform, 0.2f, 0f, ""); c._ScareAreaFront = areas[0]; c._ScareAreaBack = areas[1];
-            c._CanHitByBall = Sfx("Can Hit", go.transform, 0.3f); c._HitClips = new[] { Snd("can_hit_1", 0.4f), Snd("can_hit_2", 0.4f) };
-            c._SlowMotionHitClips = new[] { Snd("can_hit_slow", 0.8f) }; c._BodyRenderer = body;
-            c._BodyMaterials = instantKill ? new[] { Mat("can_skull") } : new[] { Mat("can_red"), Mat("can_blue"), Mat("can_green") };
+            c._CanHitByBall = Kit.Sound("Can Hit", go.transform, 0.3f); c._HitClips = new[] { Kit.Snd("can_hit_1", 0.4f), Kit.Snd("can_hit_2", 0.4f) };
+            c._SlowMotionHitClips = new[] { Kit.Snd("can_hit_slow", 0.8f) }; c._BodyRenderer = body;
+            c._BodyMaterials = instantKill ? new[] { Kit.Mat("can_skull") } : new[] { Kit.Mat("can_red"), Kit.Mat("can_blue"), Kit.Mat("can_green") };
             c._MinBallVelocityToHit = 25f;
         };
         return instantKill ? go.Add<InstantKillCan>(set) : go.Add<CharCan>(set);
@@ -241,12 +229,12 @@ public static class MinicansScene
             p._IconMute = mute.GetComponent<MeshRenderer>(); p._TextureSoundOn = Kit.Tex("sound_on"); p._TextureSoundOff = Kit.Tex("sound_off");
             p._Points = Text("Points", st, -2.5f, 0f, "0"); p._Time = Text("Time", st, 2.5f, 0f, "01:00"); p._MyBest = Text("MyBest", st, 5.5f, 0f, "0");
             p._Multiplier = Text("Multiplier", badge.transform, 0f, 0f, "1");
-            p._AnimBounceMultiplie = Anim(badge.gameObject, Clip("MultiplierBounce", 0.5f));
+            p._AnimBounceMultiplie = Anim(badge.gameObject, Kit.Clip("MultiplierBounce", 0.5f));
             p._MultiplierInOut = badge.gameObject.Add<DialogBounceFadeInOut>(d => d._Renderers = new Renderer[] { badge });
             p._NewHiScore = hiScore.gameObject;
             p._BtnZajawkaMove = zajawka.gameObject.Add<DialogLocalMoveFromTo>(d => { d._HideOnAwake = false; d._PositionFrom = new Vector3(10f, 0f, -0.1f); d._PositionTo = new Vector3(8f, 0f, -0.1f); d._Anim = Kit.Ramp(0f, 1f); });
-            p._SfxBtnClick = Sfx("Sfx Click", st, 0.2f); p._SfxTickTak = Sfx("Sfx TickTak", st, 0.5f); p._PichTickTak = Kit.Ramp(1f, 2f);
-            p._SfxNakrecanie = Sfx("Sfx Wind-up", st, 3f, true);
+            p._SfxBtnClick = Kit.Sound("Sfx Click", st, 0.2f); p._SfxTickTak = Kit.Sound("Sfx TickTak", st, 0.5f); p._PichTickTak = Kit.Ramp(1f, 2f);
+            (p._SfxNakrecanie = Kit.Sound("Sfx Wind-up", st, 3f)).loop = true;
         });
 
         // Game over: slides its buttons in from the right.
@@ -261,7 +249,7 @@ public static class MinicansScene
         over.Add<DialogGameOver>(d => { d._Buttons = new Collider[] { cont, challenge, share }; d._DialogGameOver = panel; d._BtnContinue = cont.gameObject; d._BtnChallenge = challenge.gameObject; d._BtnShare = share.gameObject; });
         over.GetComponent<DialogGameOver>()._DialogInOut = over.Add<DialogAnimatedInOut>(a =>
         {
-            a._ClipShow = Clip("GameOverShow", 0.5f, "AnimEndShowing"); a._ClipHide = Clip("GameOverHide", 0.5f, "AnimEndHiding");
+            a._ClipShow = Kit.Clip("GameOverShow", 0.5f, "AnimEndShowing"); a._ClipHide = Kit.Clip("GameOverHide", 0.5f, "AnimEndHiding");
             a._Animation = Anim(over, null, a._ClipShow, a._ClipHide);
         });
 
@@ -271,7 +259,7 @@ public static class MinicansScene
         var images = Kit.Obj("Slider Images", pt, 0f, 0.5f, -0.05f);
         var pages = new Transform[3];
         for (int i = 0; i < 3; i++) pages[i] = Image("CK3 Page " + (i + 1), images.transform, 0f, 0f, 0f, "ck3_page" + (i + 1)).transform;
-        var slider = images.Add<ImageSliderComponent>(s => { s._Images = pages; s._ImageWidth = 8f; s._Animation = Kit.Ramp(0f, 1f); s._SfxPageSlide = Sfx("Sfx Page", images.transform, 0.2f); });
+        var slider = images.Add<ImageSliderComponent>(s => { s._Images = pages; s._ImageWidth = 8f; s._Animation = Kit.Ramp(0f, 1f); s._SfxPageSlide = Kit.Sound("Sfx Page", images.transform, 0.2f); });
         var sliderArea = Kit.Obj("Slider", pt, 0f, 0.5f, -0.2f);
         promo.Add<DialogGamePromoCK3>(d =>
         {

@@ -6,30 +6,16 @@ public static class PromoScene
 {
     const int GuiLayer = 8;
 
-    static GameObject Shown(string name, Transform parent, Vector3 p, Vector3 scale, string tex)
-    {
-        var go = Kit.Obj(name, parent, p.x, p.y, p.z);
-        go.transform.localScale = scale;
-        go.Add<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Transparent/Diffuse")) { name = tex, mainTexture = Kit.Tex(tex) };
-        if (parent != null) go.layer = parent.gameObject.layer;
-        return go;
-    }
-    static AudioSource Sfx(string name, Transform parent)
-    {
-        return Kit.Obj(name, parent).Add<AudioSource>(a => { a.playOnAwake = false; a.clip = AudioClip.Create(name, 4410, 1, 44100, false); });
-    }
     static Animation Anim(GameObject go, string clip, float length, string evt)
     {
-        var c = Kit.Clip(clip, length);
-        c.AddEvent(new AnimationEvent { time = length, functionName = evt });
-        return go.Add<Animation>(a => { a.playAutomatically = false; a.AddClip(c, clip); });
+        return go.Add<Animation>(a => { a.playAutomatically = false; a.AddClip(Kit.Clip(clip, length, evt), clip); });
     }
     static GameObject Item(string name, string tex, bool buy)
     {
-        var go = Shown(name, null, Vector3.zero, new Vector3(1.2f, 1.6f, 0.4f), tex);
+        var go = Kit.Shown(name, null, Vector3.zero, new Vector3(1.2f, 1.6f, 0.4f), tex);
         go.Add<BoxCollider>();
         go.Add<Rigidbody>(r => r.mass = 40f);
-        go.Add<AudioSource>(a => { a.playOnAwake = false; a.clip = AudioClip.Create("can_knock", 4410, 1, 44100, false); });
+        go.Add<AudioSource>(a => { a.playOnAwake = false; a.clip = Kit.Snd("can_knock"); });
         go.Add<PromoItem>(p => { p.CenterOfMass = 0.6f; p.GoToBuyGame = buy; });
         return Host.MakeAsset(go);
     }
@@ -41,20 +27,20 @@ public static class PromoScene
         cam.Add<Camera>(c => c.cullingMask = ~(1 << GuiLayer)).tag = "MainCamera";
 
         var sounds = Kit.Obj("Sounds").Add<Sounds>();
-        sounds.click_in = Sfx("click_in", sounds.transform);
-        sounds.click_out = Sfx("click_out", sounds.transform);
-        sounds.wall_wood_hit = Sfx("wall_wood_hit", sounds.transform);
+        sounds.click_in = Kit.Sound("click_in", sounds.transform);
+        sounds.click_out = Kit.Sound("click_out", sounds.transform);
+        sounds.wall_wood_hit = Kit.Sound("wall_wood_hit", sounds.transform);
 
         Kit.Obj("Blat", null, 0f, -0.05f, -5.5f).Add<BoxCollider>(b => b.size = new Vector3(12f, 0.1f, 1.5f));
-        Shown("Polka", null, new Vector3(0f, 1f, 6f), new Vector3(4f, 0.2f, 1f), "shelf").Add<BoxCollider>().gameObject.tag = "edge";
+        Kit.Shown("Polka", null, new Vector3(0f, 1f, 6f), new Vector3(4f, 0.2f, 1f), "shelf").Add<BoxCollider>().gameObject.tag = "edge";
 
-        var cien = Shown("Cien", null, new Vector3(0f, 0.001f, -5.5f), new Vector3(0.25f, 0.001f, 0.25f), "ball_shadow");
-        var kulka = Shown("Kulka", null, new Vector3(0f, 0.1f, -5.5f), Vector3.one * 0.2f, "ball");
+        var cien = Kit.Shown("Cien", null, new Vector3(0f, 0.001f, -5.5f), new Vector3(0.25f, 0.001f, 0.25f), "ball_shadow");
+        var kulka = Kit.Shown("Kulka", null, new Vector3(0f, 0.1f, -5.5f), Vector3.one * 0.2f, "ball");
         kulka.Add<SphereCollider>();
         kulka.Add<Rigidbody>(r => { r.mass = 5f; r.drag = 2f; r.angularDrag = 2f; });
         var naBlacie = kulka.Add<PilkaNaBlacie>(p => { p.Cien = cien; p._Mesh = kulka; });
 
-        var bullet = Shown("Pilka", null, new Vector3(0f, -50f, 0f), Vector3.one * 0.25f, "ball");
+        var bullet = Kit.Shown("Pilka", null, new Vector3(0f, -50f, 0f), Vector3.one * 0.25f, "ball");
         bullet.tag = "ball";
         bullet.Add<SphereCollider>();
         bullet.Add<Rigidbody>();
@@ -70,7 +56,7 @@ public static class PromoScene
 
         var tutorial = Kit.Obj("Tutorial", null, 100f, -2.6f, 0f);
         tutorial.layer = GuiLayer;
-        var head = Shown("Arrow Head", tutorial.transform, new Vector3(0f, 2.5f, 0f), Vector3.one * 0.5f, "arrow_head");
+        var head = Kit.Shown("Arrow Head", tutorial.transform, new Vector3(0f, 2.5f, 0f), Vector3.one * 0.5f, "arrow_head");
         tutorial.Add<TutorialArrow>(t => { t.ArrowHead = head; t.Line = tutorial.Add<LineRenderer>(); });
         tutorial.Add<MrSelfdestruct>(m => m.KillDelay = 2f);
         Host.MakeAsset(tutorial);
@@ -89,15 +75,15 @@ public static class PromoScene
         kontrolki.layer = GuiLayer;
         Anim(kontrolki, "hide", 0.3f, "Anim2End");
         kontrolki.Add<AnimsManager>(m => m.Kontrolki = kontrolki);
-        var buy = Shown("Buy", kontrolki.transform, new Vector3(4.5f, 2.8f, 0f), new Vector3(2.4f, 0.9f, 0.2f), "btn_buy_ck2");
-        var skip = Shown("Skip", kontrolki.transform, new Vector3(-4.5f, 2.8f, 0f), new Vector3(2.4f, 0.9f, 0.2f), "btn_skip");
+        var buy = Kit.Shown("Buy", kontrolki.transform, new Vector3(4.5f, 2.8f, 0f), new Vector3(2.4f, 0.9f, 0.2f), "btn_buy_ck2");
+        var skip = Kit.Shown("Skip", kontrolki.transform, new Vector3(-4.5f, 2.8f, 0f), new Vector3(2.4f, 0.9f, 0.2f), "btn_skip");
         foreach (var b in new[] { buy, skip })
         {
             b.Add<BoxCollider>();
             Anim(b, b == buy ? "make_small_buy" : "make_small_skip", 0.2f, "Anim1End");
             b.Add<AnimsManager>(m => m.Kontrolki = kontrolki);
         }
-        var fader = Shown("Fader", gui.transform, new Vector3(0f, 0f, -5f), new Vector3(12.8f, 7.2f, 1f), "fader");
+        var fader = Kit.Shown("Fader", gui.transform, new Vector3(0f, 0f, -5f), new Vector3(12.8f, 7.2f, 1f), "fader");
 
         Kit.Obj("Promo Spawner", null, 0f, 2.2f, 6f).Add<PromoSpawner>(p =>
         {
