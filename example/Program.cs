@@ -43,7 +43,10 @@ public static class Program
             case "tap": Host.Tap(F(a[1]), F(a[2])); Host.PlayInput(); break;
             case "swipe": Host.Swipe(F(a[1]), F(a[2]), F(a[3]), F(a[4]), F(a[5])); Host.PlayInput(); break;
             case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Host.PlayInput(); break;
-            case "alert": return Prime31.EtceteraAndroid.pressAlertButton(rest) ? Step("") : "no open alert has the button '" + rest + "'\n";
+            case "alert":
+                if (!Prime31.EtceteraAndroid.pressAlertButton(rest)) return "no open alert has the button '" + rest + "'\n";
+                Host.Frames(2);
+                break;
             case "scene": Application.LoadLevel(rest); Host.Frames(2); return "scene " + Host.LoadedScene + "\n";
             case "show": return Screen();
             case "prefs": return string.Concat(PlayerPrefs.All.Select(p => Secure(p.Key) ? "secure " + PlayerPrefsWrapper.Decrypt(p.Key) + " = " + PlayerPrefsWrapper.Decrypt(p.Value) + "\n" : p.Key + " = " + p.Value + "\n"));
@@ -59,7 +62,6 @@ public static class Program
     static string Name(Texture t) { return t.name != "" ? t.name : "downloaded " + t.width + "x" + t.height; }
     // A key PlayerPrefsWrapper saved obfuscated: hex bytes joined by '-'.
     static bool Secure(string key) { return System.Text.RegularExpressions.Regex.IsMatch(key, "^([0-9A-F]{2}-)+[0-9A-F]{2}$"); }
-    static string Step(string s) { Host.Frames(2); return s; }
 
     // What the screen shows: every active object that shows a text, a texture or a GUI control, open alerts, URLs opened.
     public static string Screen()
