@@ -73,6 +73,11 @@ public class MenuTests
             Assert.Equal(online, Box.Screen2.activeSelf);
             Assert.Equal(online ? Box.HidePos : Box.ShowPos, Box.transform.localPosition);
             Assert.Equal("", PlayerPrefs.GetString("SelectedBoard"));
+            // The upsell offers Back, and Back brings the menu in.
+            Assert.Equal(online, Active("Back"));
+            Game.Tap(136, 630);
+            Assert.False(Box.Screen2.activeSelf);
+            Assert.Equal(Box.ShowPos, Box.transform.localPosition);
             Assert.Empty(Host.Errors);
         }
         finally { IDAdsManager.adsDisabled = false; }
@@ -104,6 +109,11 @@ public class MenuTests
         Assert.False(Box.Screen1.activeSelf);
         Assert.False(Active("Back"));
         Assert.Equal(Box.ShowPos, Box.transform.localPosition);
+        // Back let go of its press: a banner tap on the news opened again leaves the panel open.
+        Game.Tap(388, 324);
+        Game.Tap(712, 378);
+        Assert.True(Box.Screen1.activeSelf);
+        Assert.Equal(Box.HidePos, Box.transform.localPosition);
         Assert.Empty(Host.Errors);
     }
 

@@ -75,7 +75,13 @@ public static class MenuScene
         light.Add<Light>();
         Localization.Add();
 
-        var container = Kit.Obj("Container", null, 0f, 6f);
+        // Back's AnimButton client: Back, then the Container (which hides Back), under it take the button's action.
+        var menu = Kit.Obj("Menu");
+        var back = Icon("Back", menu.transform, -14f, 7.5f, 2f, cam, menu);
+        back.Add<ButtonsWlot>(b => { b.start = new Vector3(-14f, 7.5f, 0f); b.end = b.start; });
+        back.SetActive(false);
+
+        var container = Kit.Obj("Container", menu.transform, 0f, 6f);
         var t = container.transform;
         var play = Button("1 Play", t, "CK1_MENU_PLAY", 0f);
         play.Add<Animation>();
@@ -99,10 +105,6 @@ public static class MenuScene
         var price = Text(Kit.Obj("Price", iapAndroid.transform), "", 0.6f, TextAnchor.MiddleCenter);
         price.gameObject.Add<LocalizationTextMeshFont>(l => { l._TextMesh = price; l._MaxSize = new Vector3(6f, 1.2f, 0f); l._MaxCharacterSize = 0.6f; });
         screen2.SetActive(false);
-
-        var back = Icon("Back", null, -14f, 7.5f, 2f, cam, container);
-        back.Add<ButtonsWlot>(b => { b.start = new Vector3(-14f, 7.5f, 0f); b.end = b.start; });
-        back.SetActive(false);
 
         container.Add<Container>(c =>
         {

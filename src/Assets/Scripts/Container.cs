@@ -448,6 +448,8 @@ public class Container : MonoBehaviour
 			action=(int)action_type.waiting;
 			break;
 		case 2:
+			if (!MenuGUI.instance.IAP_1)
+				goto case 6;
 			action=(int)action_type.waiting;
 			break;
 		case 3:
