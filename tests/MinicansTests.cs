@@ -107,19 +107,26 @@ public class MinicansTests
     [Fact]
     public void ConfirmDialogIsModalAndAnswersNoByEscapeMuteAndShareWork()
     {
-        Open(false);
+        Open();
         Tap(179, 670);
         Assert.Equal(0f, AudioListener.volume);
-        Tap(294, 670); Host.Run(0.5f);
-        Assert.True(GameObject.Find("Are You SureR").GetComponent<TDialog>().IsModal);
+        // One Escape asks "Leave the round?" and leaves it open; a second answers No and the round goes on.
+        Key(KeyCode.Escape); Host.Run(0.5f);
+        var leave = GameObject.Find("Are You SureL").GetComponent<DialogConfirm>();
+        Assert.True(leave.IsModal);
+        Assert.Equal("Leave the round?", leave._Text.text);
         Tap(179, 670);
         Assert.Equal(0f, AudioListener.volume);
         Key(KeyCode.Escape); Host.Run(0.5f);
-        Assert.False(GameObject.Find("Are You SureR").GetComponent<TDialog>().IsModal);
-        Assert.Equal(0f, Time.timeScale);
+        Assert.False(leave.IsModal);
+        string time = Text("Time"); Host.Run(1.2f);
+        Assert.NotEqual(time, Text("Time"));
         Tap(179, 670);
         Assert.Equal(1f, AudioListener.volume);
         Assert.Equal(0, PlayerPrefs.GetInt("MuteSound"));
+        Key(KeyCode.Escape); Host.Run(0.5f);
+        Tap(496, 288); Host.Run(1.5f);
+        Assert.Equal("Menu", Host.LoadedScene);
         Assert.Empty(Errors());
     }
 

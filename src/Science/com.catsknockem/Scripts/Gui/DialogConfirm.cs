@@ -31,7 +31,7 @@ public class DialogConfirm : TDialog {
     private void Update() {
         if (GameInput.GetKeyUp(KeyCode.Escape) && IsActive)
         {
-            ButtonPressed("No", 0, Vector3.zero, null);
+            ButtonPressed("NO", 0, Vector3.zero, null);
         }
     }
 
