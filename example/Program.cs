@@ -54,6 +54,7 @@ public static class Program
             case "lang": Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), a[1], true); break;
             case "ad": UnityEngine.Advertisements.Advertisement.hostResult = (UnityEngine.Advertisements.ShowResult)Enum.Parse(typeof(UnityEngine.Advertisements.ShowResult), a[1], true); break;
             case "perm": Prime31.EtceteraAndroid.grantPermissions = a[1] == "grant"; break;
+            case "pause": Host.Pause(a[1] == "on"); if (a[1] == "off") Host.Run(0.1f); break;
             default: return "unknown command: " + a[0] + "\n";
         }
         return "";

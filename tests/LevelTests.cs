@@ -182,6 +182,25 @@ public class LevelTests
         Assert.Empty(Host.Errors);
     }
 
+    // Level 1 looks up its friend to beat from the kept list; offline, the start's `pause on` keeps the unsent scores.
+    [Fact]
+    public void J11_Level1ShowsTheKeptFriendToBeatAndPauseKeepsTheUnsentScores()
+    {
+        Game.Start();
+        PlayerPrefsWrapper.SetInt("NumFriednsToBeat_barlocation", 1);
+        new TGameCenterWrapper.GCFriend("G:2", "Ann", "") { _Value = 40 }.Save(0, "barlocation");
+        PlayerPrefs.SetString("SelectedBoard", "barlocation");
+        Load("Level 1", 1, 0);
+        Assert.Equal("Ann: 40", Status.ToBeatText.text);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Throw(640f, 430f);
+        Host.Run(4f);
+        Assert.Equal(3, PlayerPrefs.GetInt("HighScore1"));
+        Assert.Equal(0, PlayerPrefsWrapper.GetIntSecure("NumCashedLeaderboard"));
+        Program.Run("pause on");
+        Assert.Equal(2, PlayerPrefsWrapper.GetIntSecure("NumCashedLeaderboard"));
+    }
+
     [Fact]
     public void AHundredPointsNewRecordAsksForAReviewAndTheWinterKeepsItsOwnRecord()
     {

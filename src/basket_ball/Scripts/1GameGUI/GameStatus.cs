@@ -315,7 +315,7 @@ public class GameStatus : MonoBehaviour
 
 			if (TGameCenterWrapper.singleton != null) {
 				ToBeat = TGameCenterWrapper.singleton.GetFriendToBeat(HighScore);
-				if (ToBeat != null && ToBeat._Value < HighScore) {
+				if (ToBeat == null || ToBeat._Value < HighScore) {
 					TGameCenterWrapper.singleton.RetrieveFriendToBeatAndChallenge(SelectedBoardName, HighScore);
 				}
 			}
