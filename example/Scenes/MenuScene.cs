@@ -75,7 +75,8 @@ public static class MenuScene
         light.Add<Light>();
         Localization.Add();
 
-        // Back's AnimButton client: Back, then the Container (which hides Back), under it take the button's action.
+        // "Menu" holds Back, then the Container, and is Back's AnimButton client: both take the button's action,
+        // Back first (clearing its press) since the Container hides Back.
         var menu = Kit.Obj("Menu");
         var back = Icon("Back", menu.transform, -14f, 7.5f, 2f, cam, menu);
         back.Add<ButtonsWlot>(b => { b.start = new Vector3(-14f, 7.5f, 0f); b.end = b.start; });
