@@ -53,7 +53,10 @@ public static class Program
             case "net": Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
             case "lang": Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), a[1], true); break;
             case "ad": UnityEngine.Advertisements.Advertisement.hostResult = (UnityEngine.Advertisements.ShowResult)Enum.Parse(typeof(UnityEngine.Advertisements.ShowResult), a[1], true); break;
-            case "perm": Prime31.EtceteraAndroid.grantPermissions = a[1] == "grant"; break;
+            case "perm":
+                if (a.Length > 2) Prime31.EtceteraAndroid.setPermissionInSettings(a[2], a[1] == "grant");
+                else Prime31.EtceteraAndroid.grantPermissions = a[1] == "grant";
+                break;
             case "pause": Host.Pause(a[1] == "on"); if (a[1] == "off") Host.Run(0.1f); break;
             default: return "unknown command: " + a[0] + "\n";
         }

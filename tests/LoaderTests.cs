@@ -181,6 +181,19 @@ public class LoaderTests
             Assert.Equal("Accounts are needed.\nYou can allow it in the system settings.", alert.Message);
             EtceteraAndroid.pressAlertButton("OK");
             Assert.Equal(new[] { false, false, true, false }, seen);
+
+            // The user allows it in the system settings, then revokes it: each resume checks again.
+            AbstractManager.initialize(typeof(IDPermissionsManager)); // its static constructor made it at the first launch only
+            Host.Pause(true);
+            EtceteraAndroid.setPermissionInSettings(perm, true);
+            Host.Pause(false);
+            Assert.True(IDPermissionsManager.CheckSelfPermission(perm));
+            Host.Pause(true);
+            EtceteraAndroid.setPermissionInSettings(perm, false);
+            Host.Pause(false);
+            Assert.Equal(new[] { false, false, true, false, true, false }, seen);
+            IDPermissionsManager.RequestPermission(perm, "Accounts", "Accounts are needed.");
+            Assert.EndsWith("system settings.", EtceteraAndroid.openAlerts.Single().Message);
             Assert.Empty(Host.Errors);
         }
         finally { IDPermissionsManager.EventPermissionChanged -= changed; }

@@ -1,6 +1,7 @@
 // Stand-in for the Prime31 Etcetera plug-in (Android): alerts, toasts, progress dialog, review prompt, share intent,
 // runtime permissions. Not Prime31's code. What would be on the device's screen is kept in public static state that the
-// host reads; the host answers alerts (pressAlertButton) and permission requests (grantPermissions).
+// host reads; the host answers alerts (pressAlertButton) and permission requests (grantPermissions), and changes a
+// permission in the system settings (setPermissionInSettings).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -154,6 +155,16 @@ namespace Prime31
 		public static bool shouldShowRequestPermissionRationale(string permission)
 		{
 			return denied.Contains(permission) && !granted.Contains(permission);
+		}
+
+		// Host: the user allows or revokes one permission in the system settings; the game sees it when it checks again.
+		public static void setPermissionInSettings(string permission, bool allowed)
+		{
+			if (allowed)
+				granted.Add(permission);
+			else
+				granted.Remove(permission);
+			Debug.Log("[perm] settings " + permission + (allowed ? " -> allowed" : " -> revoked"));
 		}
 
 		// The user answers with grantPermissions (already granted ones stay granted); the result comes on the next frame.
