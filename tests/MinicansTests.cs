@@ -40,6 +40,15 @@ public class MinicansTests
         Host.Frames(6);
     }
 
+    // The instant-kill can walks in and a ball hits it: the round ends.
+    static void Kill()
+    {
+        var kill = Object.FindObjectOfType<CanHitManager>()._InstantKillCan;
+        kill.StartMoving(new Vector3(-3f, -0.24f, 6f), new Vector3(20f, -0.24f, 6f), 0.1f, 0, "", 0);
+        Host.Frames(3);
+        Throw(kill.Position);
+    }
+
     [Fact]
     public void LetterRoundScoresEndsKeepsTheHiScoreAndContinues()
     {
@@ -49,20 +58,35 @@ public class MinicansTests
         Assert.True(thrown.GetComponent<Rigidbody>().velocity.z > 30f);
         Hit('C'); Assert.Equal("1", Text("Points"));
         Hit('K'); Assert.Equal("3", Text("Points"));
-        var kill = Object.FindObjectOfType<CanHitManager>()._InstantKillCan;
-        kill.StartMoving(new Vector3(-3f, -0.24f, 6f), new Vector3(20f, -0.24f, 6f), 0.1f, 0, "", 0);
-        Host.Frames(3);
-        Throw(kill.Position);
+        Kill();
         Assert.Equal(3, PlayerPrefs.GetInt("CK3HiScore"));
         Assert.Equal("00:00", Text("Time"));
         Host.Run(0.6f);
         Tap(1000, 396); Host.Run(0.2f);
         Assert.Equal("0", Text("Points"));
         Assert.Equal("3", Text("MyBest"));
+        // A round below the hi score still keeps the cans it knocked.
+        int knocked = PlayerPrefs.GetInt("CansKnocked");
+        Hit('C'); Host.Run(1.5f);
+        Kill();
+        Assert.Equal("1", Text("Points"));
+        Assert.True(PlayerPrefs.GetInt("CansKnocked") > knocked);
+        Host.Run(0.6f);
+        Tap(1000, 396); Host.Run(0.2f);
         Tap(64, 670); Host.Run(0.6f);
         Tap(496, 288); Host.Run(1f);
         Assert.Equal("Menu", Host.LoadedScene);
         Assert.Empty(Errors());
+    }
+
+    [Fact]
+    public void AShelfOffTheCameraAxisSpawnsItsCansJustOffBothScreenEdges()
+    {
+        Game.Start();
+        Host.RegisterScene(9, "Minicans Shelf", () => { MinicansScene.Build(); GameObject.Find("Shelf 1").transform.position += new Vector3(3f, 0f, 0f); });
+        Application.LoadLevel("Minicans Shelf"); Host.Frame();
+        var shelf = GameObject.Find("Shelf 1").GetComponent<Shelf>();
+        Assert.Equal(0f, shelf.LeftGlobalStartPos.x + shelf.RightGlobalStartPos.x, 2);
     }
 
     [Fact]
@@ -135,10 +159,7 @@ public class MinicansTests
     {
         Open();
         Hit('C');
-        var kill = Object.FindObjectOfType<CanHitManager>()._InstantKillCan;
-        kill.StartMoving(new Vector3(-3f, -0.24f, 6f), new Vector3(20f, -0.24f, 6f), 0.1f, 0, "", 0);
-        Host.Frames(3);
-        Throw(kill.Position);
+        Kill();
         Host.Run(0.6f);
         Tap(1072, 295); Host.Run(0.5f);
         Assert.Contains("I scored 1 points", Prime31.EtceteraAndroid.lastSharedText);
@@ -187,6 +208,13 @@ public class MinicansTests
         Assert.False(music.IsPlaying());
         music.Resume();
         Assert.True(music.IsPlaying());
+        // Resumed, the playlist goes on; after a fade-out a resume plays at full volume.
+        Host.Run(8f);
+        Assert.Equal("song_1", src.clip.name);
+        Host.Run(2f);
+        music.FadeOut(); Host.Run(1.5f);
+        music.Resume();
+        Assert.Equal(1f, src.volume, 2);
         music.Stop();
         Assert.False(music.IsPlaying());
         Assert.Empty(Errors());

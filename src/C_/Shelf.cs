@@ -88,14 +88,14 @@ public class Shelf : MonoBehaviour
         vRightEdge.z = fVectorScale;
 
         vLeftSpawnPoint = Camera.main.ScreenToWorldPoint(vLeftEdge);
-        vLeftSpawnPoint = coTransform.worldToLocalMatrix * vLeftSpawnPoint;
+        vLeftSpawnPoint = coTransform.worldToLocalMatrix.MultiplyPoint3x4(vLeftSpawnPoint);
         
 
         if (_LeftStartPos.x < _RightStartPos.x)
         {
             _LeftStartPos.x = vLeftSpawnPoint.x - m_fSpawnOffset;
             vLeftSpawnPoint = Camera.main.ScreenToWorldPoint(vRightEdge);        
-            vLeftSpawnPoint = coTransform.worldToLocalMatrix * vLeftSpawnPoint;
+            vLeftSpawnPoint = coTransform.worldToLocalMatrix.MultiplyPoint3x4(vLeftSpawnPoint);
 
             _RightStartPos.x = vLeftSpawnPoint.x + m_fSpawnOffset;
         }
@@ -103,7 +103,7 @@ public class Shelf : MonoBehaviour
         {
             _RightStartPos.x = vLeftSpawnPoint.x - m_fSpawnOffset;
             vLeftSpawnPoint = Camera.main.ScreenToWorldPoint(vRightEdge);        
-            vLeftSpawnPoint = coTransform.worldToLocalMatrix * vLeftSpawnPoint;
+            vLeftSpawnPoint = coTransform.worldToLocalMatrix.MultiplyPoint3x4(vLeftSpawnPoint);
             
             _LeftStartPos.x = vLeftSpawnPoint.x + m_fSpawnOffset;
         }

@@ -208,9 +208,7 @@ public class ButtonsWlot : MonoBehaviour {
 		dir = 0.0f;
 		timer = 0.0f;
 		
-		animate = true;
-		
-		transform.position = pos = (bVisible ? start : end);
+		m_COTransform.localPosition = pos = (bVisible ? start : end);
 	}
 	
 	public void ResetScale() {

@@ -426,11 +426,8 @@ public class CanHitManager : MonoBehaviour
             m_nLocalHiScore = m_nPoints;
             PlayerPrefs.SetInt("CK3HiScore", m_nLocalHiScore);
 
-            PlayerPrefs.SetInt("CansKnocked", m_nCansKnocked);
-
             // Report score to the Game Center
             TGameCenterWrapper.singleton.ReportScore(m_nLocalHiScore, "minicans");
-            TGameCenterWrapper.singleton.ReportScore(m_nCansKnocked, "canknocked");
 
 
             if (EventNewHiScore != null)
@@ -438,6 +435,9 @@ public class CanHitManager : MonoBehaviour
                 EventNewHiScore(m_nLocalHiScore);
             }
         }
+
+        PlayerPrefs.SetInt("CansKnocked", m_nCansKnocked);
+        TGameCenterWrapper.singleton.ReportScore(m_nCansKnocked, "canknocked");
 
         enabled = false;
         IDebug.log("Game Over");

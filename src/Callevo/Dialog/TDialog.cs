@@ -131,7 +131,7 @@ public class TDialog : MonoBehaviour
     
     protected virtual void ButtonPressed(string strName, int nTouchID, Vector3 vPos, Camera coCamera)
     {
-        print("Mouse button pressed on " + strName + " Parent -> " + transform.parent.name);
+        print("Mouse button pressed on " + strName + " Parent -> " + (transform.parent != null ? transform.parent.name : ""));
         switch(strName)
         {
             default:

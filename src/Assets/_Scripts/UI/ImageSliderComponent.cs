@@ -250,7 +250,7 @@ public class ImageSliderComponent : MonoBehaviour {
 		{
             Vector3 vDelta = coCam.ScreenToWorldPoint(vPos) - coCam.ScreenToWorldPoint(m_vPrevPos);
 			m_vPrevPos = vPos;
-			float fPrev = m_fDestPos;
+			float fPrev = m_fCurrentPos;
 			m_fDestPos -= vDelta.x;
 			m_fDestPos = Mathf.Clamp(m_fDestPos,-_ExtraWidth, m_fMaxPos);
 			m_fCurrentPos = Mathf.Lerp(m_fCurrentPos, m_fDestPos, _DragSpeed*GameInput.DeltaTimeNoScale);

@@ -67,7 +67,10 @@ public class DialogManager : TSingleton<DialogManager>
 	public void RemoveDialog(string strDialogName)
 	{
 		if(m_vDialogs.ContainsKey(strDialogName))
+		{
+			m_vOpenedDialogs.Remove(m_vDialogs[strDialogName]);
 			m_vDialogs.Remove(strDialogName);
+		}
 	}
     
     public void ShowDialogAt(string strDialogName, Vector3 vPos)

@@ -151,7 +151,7 @@ public class DialogFadeInOut : DialogInOut
 	{
 		if ( bVisible == true )
 		{
-			SetBlend(_Animation.Evaluate(1));
+			SetBlend(1);
 			m_eState = EState.ACTIVE_GLOW;
 			gameObject.SetActive(true);
 			m_fTimer = _FadeInOutTime;

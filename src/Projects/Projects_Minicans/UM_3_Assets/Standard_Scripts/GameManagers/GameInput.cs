@@ -203,7 +203,7 @@ public class GameInput : MonoBehaviour
 	
 	public static bool Moved( int nID )
 	{
-		return GetTouchPhaseByIndex( nID, TouchPhase.Moved );
+		return GetTouchPhaseByID( nID, TouchPhase.Moved );
 	}
 	
 	private void SetTouchPressedTime( int nTouchID, float fTime )

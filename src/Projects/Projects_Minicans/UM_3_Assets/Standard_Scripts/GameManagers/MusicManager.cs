@@ -113,6 +113,7 @@ public class MusicManager : MonoBehaviour
 			m_fFadeInOutTimer 	= 0;
 			enabled				= false;
 			m_eState 			= EState.STOP;
+			m_COAudioSource.Stop();
 			
 			if( m_CONextAudioClip != null )
 			{
@@ -164,9 +165,11 @@ public class MusicManager : MonoBehaviour
 	{
 		if( m_eState == EState.PAUSE || m_eState == EState.STOP )
 		{
+			m_COAudioSource.volume	= m_fCurrentVolume;
 			m_COAudioSource.Play();
 			
 			m_eState = EState.PLAY;
+			enabled	 = true;
 		}
 	}
 	
@@ -175,12 +178,14 @@ public class MusicManager : MonoBehaviour
 		m_COAudioSource.volume	= m_fCurrentVolume;
 		m_COAudioSource.Play();
 		m_eState				= EState.PLAY;
+		enabled					= true;
 	}
 	
 	public void Play( ulong delay )
 	{
 		m_COAudioSource.Play( delay );
 		m_eState					= EState.PLAY;
+		enabled						= true;
 	}
 	
 	public void FadeOut()
