@@ -78,6 +78,7 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 				case SystemLanguage.Korean: m_eSelectedLanguage = ELanguageID.KOREAN; break;
 				default: m_eSelectedLanguage = ELanguageID.ENGLISH; break;
 			}
+			m_eSelectedLanguage = (ELanguageID)PlayerPrefs.GetInt("SelectedLanguage", (int)m_eSelectedLanguage);
 
 			//save current language
 			PlayerPrefs.SetInt("SelectedLanguage", (int)m_eSelectedLanguage);

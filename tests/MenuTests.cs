@@ -230,10 +230,9 @@ public class MenuTests
     [InlineData(SystemLanguage.Portuguese, LocalizationManager.ELanguageID.ENGLISH, ".: PLAY")]
     public void TheLanguageFollowsTheSystemLanguage(SystemLanguage system, LocalizationManager.ELanguageID language, string play)
     {
-        Game.Start();
+        Game.Start(false);
         Application.systemLanguage = system;
-        Application.LoadLevel("Menu");
-        Host.Run(0.5f);
+        Host.Boot(); Host.Run(2.5f);
         var lm = TSingleton<LocalizationManager>.singleton;
         Assert.Equal(language, lm.SelectedLanguage);
         Assert.Equal(play, lm.GetText("CK1_MENU_PLAY"));
@@ -244,7 +243,7 @@ public class MenuTests
     [Fact]
     public void KeysSwitchTheLanguageAndTextsTexturesAndFontsFollow()
     {
-        Menu();
+        string dir = Menu();
         var buy = Find("6 Buy Extra Stuff").GetComponent<TextMesh>();
         Assert.Equal(0.6f, buy.characterSize, 3);
         Host.Key(KeyCode.Alpha6); Host.PlayInput();
@@ -264,6 +263,10 @@ public class MenuTests
         Assert.Equal("logo_en", Find("Logo").GetComponent<Renderer>().material.mainTexture.name);
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedLanguage"));
         Assert.Empty(Host.Errors);
+        // The language picked stays on the next start.
+        Host.Key(KeyCode.Alpha6); Host.PlayInput();
+        Host.Reset(dir); Scenes.RegisterAll(); Host.Boot(); Host.Run(2.5f);
+        Assert.Equal(".: KUP DODATKOWE RZECZY", Find("6 Buy Extra Stuff").GetComponent<TextMesh>().text);
     }
 
     [Fact]
