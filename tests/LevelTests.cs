@@ -263,6 +263,11 @@ public class LevelTests
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(path).Take(2).ToArray());
         Assert.Null(EtceteraAndroid.currentProgress);
         Assert.Empty(Host.Errors);
+        // A picture given to ShareImage is what is shared (its JPEG frame header holds height 4, width 8).
+        Util.ShareImage("Given.jpg", new Texture2D(8, 4), "", "", "", "", "", null, null);
+        byte[] jpg = File.ReadAllBytes(EtceteraAndroid.lastSharedPath);
+        int sof = Enumerable.Range(0, jpg.Length - 1).First(i => jpg[i] == 0xFF && jpg[i + 1] == 0xC0);
+        Assert.Equal(new byte[] { 0, 4, 0, 8 }, jpg.Skip(sof + 5).Take(4).ToArray());
 
         File.Delete(path);
         Directory.CreateDirectory(path);

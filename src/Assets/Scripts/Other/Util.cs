@@ -389,7 +389,7 @@ public static class Util {
 			coCamera.targetTexture = null;
 			RenderTexture.ReleaseTemporary (renderTexture);
 				
-			JPGEncoder jPGEncoder = new JPGEncoder(coScreenshoot, 50);
+			JPGEncoder jPGEncoder = new JPGEncoder(coTexture2D, 50);
 			jPGEncoder.doEncoding();
 			
 			byte[] fileContent = jPGEncoder.GetBytes();
