@@ -145,7 +145,7 @@ public class LocalizationTextMesh : MonoBehaviour
 
 			if(_TextMesh.text.Length > 0)
 			{
-				if (gameObject.activeSelf)
+				if (gameObject.activeInHierarchy)
 				{
 					UpdateCharacterSize();
 				}

@@ -266,7 +266,14 @@ public class MenuTests
         // The language picked stays on the next start.
         Host.Key(KeyCode.Alpha6); Host.PlayInput();
         Host.Reset(dir); Scenes.RegisterAll(); Host.Boot(); Host.Run(2.5f);
-        Assert.Equal(".: KUP DODATKOWE RZECZY", Find("6 Buy Extra Stuff").GetComponent<TextMesh>().text);
+        buy = Find("6 Buy Extra Stuff").GetComponent<TextMesh>();
+        Assert.Equal(".: KUP DODATKOWE RZECZY", buy.text);
+        // A text whose parent is hidden when the language changes is fitted to its box once shown.
+        var container = Find("Container");
+        container.SetActive(false);
+        Host.Key(KeyCode.Alpha1); Host.PlayInput();
+        container.SetActive(true);
+        Assert.Equal(0.6f, buy.characterSize, 3);
     }
 
     [Fact]

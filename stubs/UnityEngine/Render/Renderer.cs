@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (Renderer, MeshRenderer, TrailRenderer, LineRenderer, MeshFilter, Mesh): written for this project's build,
 // not Unity's code. Nothing is drawn or heard; state is kept as set. Renderer.bounds is the world box of the local box of
-// what the object shows (a TextMesh's text, else the MeshFilter's mesh bounds, else a unit cube) through the transform.
+// what the object shows (a TextMesh's text, else the MeshFilter's mesh bounds, else a unit cube) through the transform;
+// it is empty while the object is inactive in the hierarchy, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,7 +57,7 @@ namespace UnityEngine
         }
         Material Instance(Material m) { return new Material(m) { name = m.name + " (Instance)", m_Owner = this }; }
 
-        public Bounds bounds { get { return WorldBounds(); } }
+        public Bounds bounds { get { return gameObject.activeInHierarchy ? WorldBounds() : new Bounds(); } }
         internal virtual Bounds WorldBounds()
         {
             Bounds local;
