@@ -241,7 +241,7 @@ public class GameCenterWrapper : MonoBehaviour
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
 				xmlSerializer.Serialize(memoryStream, value);
-				text = Encoding.ASCII.GetString(memoryStream.ToArray());
+				text = Encoding.UTF8.GetString(memoryStream.ToArray());
 				int num = text.IndexOfAny(new char[]
 				{
 					'<'
