@@ -11,6 +11,11 @@ public class MyAdManager : MonoBehaviour {
 	void Awake()
 	{
 		
+		if (instance != null)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		instance = this;
 		
 	}

@@ -29,7 +29,7 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task<byte[]> m_Task;
@@ -73,6 +73,8 @@ namespace UnityEngine
         public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
         public AssetBundle assetBundle { get { return new AssetBundle { m_Bytes = bytes }; } }
         public AudioClip GetAudioClip(bool threeD) { return AudioClip.FromBytes(Path.GetFileName(url), bytes); }
+        // Stand-in: no native request is held here, so there is nothing to release.
+        public void Dispose() { }
     }
 
     public class AndroidJavaObject : IDisposable

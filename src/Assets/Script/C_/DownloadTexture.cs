@@ -71,6 +71,7 @@ public class DownloadTexture : MonoBehaviour
 		{
 			Debug.Log(www.error);
 		}
+		www.Dispose();
 		www = null;
 		yield return null;
 	}
@@ -95,6 +96,7 @@ public class DownloadTexture : MonoBehaviour
 		{
 			Debug.Log(www.error);
 		}
+		www.Dispose();
 		www = null;
 		yield return null;
 	}
@@ -111,6 +113,7 @@ public class DownloadTexture : MonoBehaviour
 		{
 			Debug.Log(www.error);
 		}
+		www.Dispose();
 		www = null;
 		yield return null;
 	}

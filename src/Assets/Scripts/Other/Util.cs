@@ -393,6 +393,7 @@ public static class Util {
 			jPGEncoder.doEncoding();
 			
 			byte[] fileContent = jPGEncoder.GetBytes();
+			UnityEngine.Object.Destroy(coScreenshoot);
 			
 			string strPath = Application.persistentDataPath + "/" + strFileName;
 	        FileStream fs = new FileStream (strPath, FileMode.Create, FileAccess.Write);
@@ -459,6 +460,7 @@ public static class Util {
 			jPGEncoder.doEncoding();
 			
 			byte[] fileContent = jPGEncoder.GetBytes();
+			UnityEngine.Object.Destroy(coScreenshoot);
 			
 	        FileStream fs = new FileStream (strPath, FileMode.Create, FileAccess.Write);
 	        fs.Write (fileContent, 0, fileContent.Length);

@@ -58,7 +58,7 @@ public class PushNotifications : MonoBehaviour
 		{
 		}
 
-        if (!string.IsNullOrEmpty(www.text)) 
+        else if (!string.IsNullOrEmpty(www.text)) 
 		{
 			PlayerPrefs.SetInt("PushTokenSent2", 1);
         }

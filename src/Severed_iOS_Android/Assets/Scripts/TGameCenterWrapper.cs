@@ -110,6 +110,7 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 		{
 			_IsSocial = bIsSocial;
 			_IsPersonalWindow = bIsPersonalWindow;
+			_LeaderboardID = strleaderboardID;
 		}
 	}
 
@@ -854,8 +855,6 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 				{
 					EventRetrieveFriendsToBeatFinished(m_strRetrieveCategoryFriendToBeat, m_vFriendsToBeat);
 				}
-
-				m_strRetrieveCategoryFriendToBeat = string.Empty;
 			}
 			
 
@@ -882,6 +881,8 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
 					}
 				}
 			}
+
+			m_strRetrieveCategoryFriendToBeat = string.Empty;
 		}
     }
  
@@ -955,6 +956,7 @@ public class TGameCenterWrapper : TSingleton<TGameCenterWrapper>
         {
             Debug.LogWarning("Can't load avatar: " + e.Message);
         }
+        www.Dispose();
     }
 
     public void ReleaseAvatars()

@@ -104,6 +104,7 @@ public class IDNews : MonoBehaviour {
 			}
 			
 		}
+		www.Dispose();
 		www = null;
 		yield return 0; 
 	}
@@ -126,6 +127,7 @@ public class IDNews : MonoBehaviour {
 			string strVersion = www.text;
 			m_strIOSRedirect = strVersion;
 		}
+		www.Dispose();
 		www = null;
 		yield return 0; 
 	}
@@ -159,6 +161,7 @@ public class IDNews : MonoBehaviour {
 				EventTextureDownloaded(m_nNewsVersion);
 		}
 
+		www.Dispose();
 		www = null;
 		yield return 0; 
 	}
