@@ -82,11 +82,11 @@ public class ZALNORIA_SpriteAnimations : MonoBehaviour
 			if (_ClipLoop < _Clips[_ClipIndex]._Loops)
 			{
 				_CurrentFrameIndex++;
+				_CurrentFrameIndex %= _Clips[_ClipIndex]._Frames.Length;
 				if (_CurrentFrameIndex >= _Clips[_ClipIndex]._Frames.Length - 1)
 				{
 					_ClipLoop++;
 				}
-				_CurrentFrameIndex %= _Clips[_ClipIndex]._Frames.Length;
 			}
 			else
 			{

@@ -102,7 +102,7 @@ public void Play()
 {
 	switch (m_EState)
 	{
-	case ZALNORIA_Enums.ERNSRiderState.STOPPED : m_fCurrentRelativePosition = 0; m_EState = ZALNORIA_Enums.ERNSRiderState.PLAYING; break;
+	case ZALNORIA_Enums.ERNSRiderState.STOPPED : m_fCurrentRelativePosition = 0; m_EState = ZALNORIA_Enums.ERNSRiderState.PLAYING; enabled = true; break;
 	case ZALNORIA_Enums.ERNSRiderState.PAUSED  : m_EState = ZALNORIA_Enums.ERNSRiderState.PLAYING; break;
 	default : return;
 	}
