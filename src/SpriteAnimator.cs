@@ -59,7 +59,7 @@ public class ZALNORIA_SpriteAnimations : MonoBehaviour
 
 		for (int i = 0; i < _Clips.Length; i++)
 		{
-			_Clips[i]._Loops = Random.Range(_Clips[i]._MinLoops, _Clips[i]._MaxLoops);
+			_Clips[i]._Loops = Random.Range(_Clips[i]._MinLoops, _Clips[i]._MaxLoops + 1);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class ZALNORIA_SpriteAnimations : MonoBehaviour
 			else
 			{
 				_ClipLoop = 0;
-				_Clips[_ClipIndex]._Loops = Random.Range(_Clips[_ClipIndex]._MinLoops, _Clips[_ClipIndex]._MaxLoops);
+				_Clips[_ClipIndex]._Loops = Random.Range(_Clips[_ClipIndex]._MinLoops, _Clips[_ClipIndex]._MaxLoops + 1);
 				_ClipIndex++;
 				_CurrentFrameIndex = 0;
 				if (_ClipIndex >= _Clips.Length)
@@ -109,7 +109,7 @@ public class ZALNORIA_SpriteAnimations : MonoBehaviour
 							_ClipIndex = 0;
 							_CurrentFrameIndex = 0;
 
-							_Clips[_ClipIndex]._Loops = Random.Range(_Clips[_ClipIndex]._MinLoops, _Clips[_ClipIndex]._MaxLoops);
+							_Clips[_ClipIndex]._Loops = Random.Range(_Clips[_ClipIndex]._MinLoops, _Clips[_ClipIndex]._MaxLoops + 1);
 							break;
 					}
 				}

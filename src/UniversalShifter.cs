@@ -1,7 +1,5 @@
 using UnityEngine;
 
-[RequireComponent(typeof(MeshFilter))]
-[RequireComponent(typeof(MeshRenderer))]
 [System.Serializable]
 public class ShiftData
 {
@@ -16,7 +14,8 @@ public class ShiftData
 	public Material m_Material;
 }
 
-
+[RequireComponent(typeof(MeshFilter))]
+[RequireComponent(typeof(MeshRenderer))]
 public class ZALNORIA_UniversalShifter : MonoBehaviour 
 {
 	public ShiftData[] _Shifts;
@@ -116,6 +115,10 @@ public class ZALNORIA_UniversalShifter : MonoBehaviour
 					}
 				}
 			}
+		}
+		if(m_Mesh)
+		{
+			DestroyImmediate(m_Mesh);
 		}
 	}
 }

@@ -18,7 +18,10 @@ public class IconGlue : MonoBehaviour {
 							 GUICamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0)));
 		} else {
 			Parent.UpdateLepy(GUICamera);
-			parent_bounds = Parent.GetComponent<Renderer>().bounds;
+			if (Parent.GetComponent<Renderer>() != null)
+				parent_bounds = Parent.GetComponent<Renderer>().bounds;
+			else
+				parent_bounds = (Parent.GetComponent(typeof(BoxCollider)) as BoxCollider).bounds;
 		}
 		Vector3 p = transform.position;
 		Vector3 pos = parent_bounds.min;

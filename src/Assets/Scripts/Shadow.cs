@@ -25,6 +25,7 @@ public class Shadow : MonoBehaviour {
         else
         {
             Destroy(this);
+            return;
         }
 		#endregion
 

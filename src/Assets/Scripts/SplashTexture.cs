@@ -216,6 +216,7 @@ public class SplashTexture : MonoBehaviour
 	     Vector3 p = base.transform.position;
 		 float animTime = Mathf.Clamp01(animTimer);
 	     p.y = anim.Evaluate( animTime ) * 0.25f - 0.25f;
+	     base.transform.position = p;
 	     
 	     texture.GetComponent<GUITexture>().color = Color.Lerp( startColor,targetColor, animTime );
 	   }

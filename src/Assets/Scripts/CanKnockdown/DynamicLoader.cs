@@ -48,6 +48,7 @@ public class DynamicLoader : MonoBehaviour {
 					}
 				}
 			}
+			download.Dispose();
 		}
 	}
 
@@ -74,6 +75,7 @@ public class DynamicLoader : MonoBehaviour {
 					Instantiate(bundle.mainAsset, transform.position, Quaternion.identity);
 				}
 			}
+			download.Dispose();
 		}
 	}
 

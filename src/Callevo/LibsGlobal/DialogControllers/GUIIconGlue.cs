@@ -19,7 +19,7 @@ public class GUIIconGlue : MonoBehaviour {
 		if(_Vertical == eLepyVertical.Gora)
 		{
 			Vector3 vMax = _GUICamera.WorldToScreenPoint(GetComponent<Renderer>().bounds.max);
-			Vector3 vPixMax = _GUICamera.ScreenToWorldPoint(new Vector3(vMax.y, Screen.height+_Offset.y , vMax.z));
+			Vector3 vPixMax = _GUICamera.ScreenToWorldPoint(new Vector3(vMax.x, Screen.height+_Offset.y , vMax.z));
 			Vector3 vTempPos = transform.position;
 			vTempPos.y += vPixMax.y - GetComponent<Renderer>().bounds.max.y;
 			transform.position = vTempPos;
@@ -28,7 +28,7 @@ public class GUIIconGlue : MonoBehaviour {
 		if(_Vertical == eLepyVertical.Dol)
 		{
 			Vector3 vMin = _GUICamera.WorldToScreenPoint(GetComponent<Renderer>().bounds.min);
-			Vector3 vPixMin = _GUICamera.ScreenToWorldPoint(new Vector3(vMin.y, 0+_Offset.y , vMin.z));
+			Vector3 vPixMin = _GUICamera.ScreenToWorldPoint(new Vector3(vMin.x, 0+_Offset.y , vMin.z));
 			Vector3 vTempPos = transform.position;
 			vTempPos.y += vPixMin.y - GetComponent<Renderer>().bounds.min.y;
 			transform.position = vTempPos;

@@ -828,7 +828,7 @@ public class GameStatus : MonoBehaviour
 		BallsText.IconID = 5 - BallsNo_Local;
 		
 		PointsText.text = ""+Points_Local;
-		HighScoreText.text = string.Format(orginal_higscore_text, ""+HighScore);
+		HighScoreText.text = string.Format(orginal_higscore_text, ""+HighScore_Local);
 		
 		if(update_hiscore) {
 			UpdateRecordToBeat(false);
