@@ -69,6 +69,12 @@ public class DialogBounceFadeInOut : DialogInOut
         SetVisible(!_HideOnAwake);
     }
 
+    void OnDestroy()
+    {
+        for(int nIndex = 0; nIndex < m_COMaterials.Length; nIndex ++)
+            Destroy(m_COMaterials[nIndex]);
+    }
+
     // Use this for initialization
     void Start()
     {

@@ -69,6 +69,12 @@ public class DialogFadeInOut : DialogInOut
 		SetVisible(!_HideOnAwake);
 	}
 	
+	void OnDestroy()
+	{
+		for ( int i = 0; i < m_COMaterials.Length; ++i )
+			Destroy(m_COMaterials[i]);
+	}
+	
 	void Start () {}
 	
 	void Update ()

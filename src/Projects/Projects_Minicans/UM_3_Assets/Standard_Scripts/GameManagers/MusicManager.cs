@@ -92,7 +92,7 @@ public class MusicManager : MonoBehaviour
 	
 	private void UpdateFadeIn()
 	{
-		m_fFadeInOutTimer += Time.fixedDeltaTime;
+		m_fFadeInOutTimer += GameInput.DeltaTimeNoScale;
 		
 		if( m_fFadeInOutTimer >= _TimeFadeIn )
 		{
@@ -106,7 +106,7 @@ public class MusicManager : MonoBehaviour
 	
 	private void UpdateFadeOut()
 	{
-		m_fFadeInOutTimer -= Time.fixedDeltaTime;
+		m_fFadeInOutTimer -= GameInput.DeltaTimeNoScale;
 		
 		if( m_fFadeInOutTimer <= 0 )
 		{
